@@ -1,0 +1,17 @@
+using TeachMe.Application.Data;
+
+namespace TeachMe.Application.ComboItems
+{
+  public class DirectionComboBoxItem : ComboBoxItem<EntryTextDirection>
+  {
+    #region Constructors
+    
+    /// <summary>
+    /// The caption comes from the enum value's translated name.
+    /// </summary>
+    public DirectionComboBoxItem(EntryTextDirection item) : base(item, EnumCaptionResolver.Translate(item)) { }
+    
+    #endregion
+
+  } // DirectionComboBoxItem
+}

@@ -1,0 +1,18 @@
+using TeachMe.Application.Data;
+
+namespace TeachMe.Application.ComboItems
+{
+    /// <summary>
+    /// combo box item for Priority values - properly initialized
+    /// </summary>
+    public class PriorityComboBoxItem : ComboBoxItem<Priority>
+    {
+        /// <summary>
+        /// Caption is the translated name of the enum value.
+        /// </summary>
+        public PriorityComboBoxItem(Priority item)
+            : base(item, EnumCaptionResolver.Translate(item))
+        {
+        }
+    }
+}

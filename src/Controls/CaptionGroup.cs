@@ -1,0 +1,73 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+using System.ComponentModel;
+
+namespace TeachMe.Application.Controls {
+	public class CaptionGroup : Panel
+	{
+		#region Fields
+
+		private const int TextIndent = 10;
+		private const int StripeIndent = 4;
+		private const int StripeHeight = 20;
+		private Brush _text;
+
+		#endregion
+
+		#region Properties
+
+		[Localizable(true)]
+		public string Caption { get; set; }
+
+		/// <summary>
+		/// Invalidates on resize since the stripe width follows the panel width.
+		/// </summary>
+		protected override void OnResize(System.EventArgs eventargs)
+		{
+			Invalidate();
+			base.OnResize(eventargs);
+		} // OnResize
+
+		public Color From { get; set; } // From
+
+		public Color To { get; set; } // To
+
+		/// <summary>
+		/// Write-only; each set allocates a new brush without disposing the old one.
+		/// </summary>
+		public Color Text {
+			set {
+				_text = new SolidBrush(value);
+			} // set
+		} // Text
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			var textSize = e.Graphics.MeasureString(Caption, Font);
+			Rectangle rect = new Rectangle(StripeIndent, StripeIndent, Width - 2 * StripeIndent, StripeHeight);
+			Brush sb = new LinearGradientBrush(rect, From, To, LinearGradientMode.Vertical);
+			e.Graphics.FillRectangle(sb, StripeIndent, StripeIndent, Width - 2 * StripeIndent, StripeHeight);
+			// Caption is centered vertically in the 20-pixel stripe: 4 + 10 - half the text
+			// height.
+			e.Graphics.DrawString(Caption, Font, _text, TextIndent, StripeIndent + StripeHeight / 2 - (int)textSize.Height / 2);
+			base.OnPaint(e);
+		} // OnPaint
+
+		#endregion
+
+		#region Constructors
+
+		public CaptionGroup()
+		{
+			// UserPaint with double buffering so the stripe draws without flicker.
+			SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer, true);
+
+			From = Color.LightYellow;
+			To = Color.Transparent;
+			Text = Color.Black;
+		} // CaptionGroup
+		#endregion
+
+	} // CaptionGroup
+}

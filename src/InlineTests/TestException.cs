@@ -1,0 +1,12 @@
+using System;
+
+// ReSharper disable once CheckNamespace
+namespace TeachMe.Application.InlineTests
+{
+  /// <summary>
+  /// No members of its own; the runner code shown never throws or catches it.
+  /// </summary>
+  public class TestException: Exception
+  {
+  }
+}
