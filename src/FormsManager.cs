@@ -83,15 +83,15 @@ namespace TeachMe.Application
 
         public void ShowOptionsForm()
         {
-            if (Get<OptionsForm>() != null)
+            if (Get<Forms.Options.OptionsForm>() != null)
             {
-                Get<OptionsForm>().Activate();
+                Get<Forms.Options.OptionsForm>().Activate();
                 return;
             }
 
             if (_forms.Count == 0)
             {
-                var form = new OptionsForm(_root);
+                var form = new Forms.Options.OptionsForm(_root);
                 Add(form);
                 form.SuperShow();
                 form.Closed += (e, m) =>

@@ -185,7 +185,7 @@ namespace TeachMe.Application
             CultureInfo cultureInfo = GetLanguage();
             Logging.Debug(GetType(), "Language will be changed to '{0}'.", cultureInfo);
             Thread.CurrentThread.CurrentUICulture = cultureInfo;
-            Languages.Instance.Reload();
+            Singleton<Languages>.Instance.Reload();
         }
 
         public CultureInfo GetLanguage()
@@ -251,7 +251,7 @@ namespace TeachMe.Application
                 return;
             }
 
-            if (_userSettings.NewEntryMode.Value == NewEntryMode.OnTimes)
+            if (_userSettings.NewEntryMode.Value == NewEntryMode.Persistent)
             {
                 var entriesDescriptorDataList = new List<NewEntryDescriptorData>();
 

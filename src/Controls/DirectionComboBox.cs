@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Forms;
-using BrightIdeasSoftware;
 using TeachMe.Application.Properties;
 
 namespace TeachMe.Application.Controls
@@ -23,8 +22,8 @@ namespace TeachMe.Application.Controls
             _oneWay = string.Compare(from, to, true) == 0;
 
             // Codes without a known language are shown as the raw code.
-            string fromLoc = Languages.GetByCode(from)!=null ? Languages.GetByCode(from).Localized :  from;
-            string toLoc = Languages.GetByCode(to)!=null ? Languages.GetByCode(to).Localized: to;
+            string fromLoc = Singleton<Languages>.Instance.GetByCode(from)!=null ? Singleton<Languages>.Instance.GetByCode(from).Localized :  from;
+            string toLoc = Singleton<Languages>.Instance.GetByCode(to)!=null ? Singleton<Languages>.Instance.GetByCode(to).Localized: to;
 
             // Entry order is FromTo, ToFrom, Both; with one language only FromTo exists.
             if (!_oneWay)

@@ -808,11 +808,11 @@ namespace TeachMe.Application.Forms
 
                     // Dictionary entries being updated in this session are skipped, because their
                     // edited From values were already checked in the loop above.
-                    if (_entries.Any(d => d.State == EditedEntryDescriptor.Status.Update && d.Id == entryId))
+                    if (_entries.Any(d => d.State == EditedItemState.Normal && d.Id == entryId))
                         continue; // Entry with same Id is being modified and checked right now
 
                     if (_entries[_currentItemIdx] != null)
-                        if (_entries[_currentItemIdx].State == EditedEntryDescriptor.Status.Update &&
+                        if (_entries[_currentItemIdx].State == EditedItemState.Normal &&
                             _entries[_currentItemIdx].Id == entry.Value.Id)
                             continue; // current entry is validated for being modified
 

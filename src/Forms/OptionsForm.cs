@@ -32,7 +32,7 @@ namespace TeachMe.Application.Forms
 			entries.Nodes.Add(Resources.Priorities)
 				.Tag = new OptionsControlDescriptor<Priorities>();
 			entries.Nodes.Add(Resources.Appearance)
-				.Tag = new OptionsControlDescriptor<Appearance>();
+				.Tag = new OptionsControlDescriptor<Options.Appearance>();
 			tvMain.Nodes.Add(Resources.Intervals)
 				.Tag = new OptionsControlDescriptor<Intervals>();
 			tvMain.Nodes.Add(Resources.Hotkeys)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TeachMe.Application.Translators.Seznam;
 
 namespace TeachMe.Application.Translators
 {
@@ -13,7 +12,7 @@ namespace TeachMe.Application.Translators
         static Translators()
         {
             Providers = new List<ITranslationProvider>();
-            Providers.Add(new Seznam.Seznam());
+            Providers.Add(new Seznam());
         }
 
         public static ITranslationProvider[] GetAvailableTranslators(Languages.Item from, Languages.Item to)

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Data;
 using System.Windows.Forms;
 using System.IO;
+using Button = System.Windows.Forms.Button;
 
 using TeachMe.Application.Themes;
 using TeachMe.Application.Enums;
