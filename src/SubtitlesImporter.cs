@@ -94,7 +94,7 @@ namespace TeachMe.Application{
                         // "00:01:02,500 --> 00:01:04,000".
                         if (!string.IsNullOrEmpty(value)
                             && !Regex.IsMatch(value, @"^[\d]+$")
-                            && !Regex.IsMatch(value, @"^[\d :,.->]+$"))
+                            && !Regex.IsMatch(value, @"^[\d :,.>-]+$"))
                         {
                             // Removes markup tags and braced style codes before splitting, then
                             // collapses runs of terminators so "..." or "?!!" do not yield empty

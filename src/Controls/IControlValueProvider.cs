@@ -1,0 +1,7 @@
+namespace TeachMe.Application.Controls
+{
+    public interface IControlValueProvider
+    {
+        object GetValue();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace TeachMe.Application.Events
+{
+    public class ValidatingEventArgs : EventArgs
+    {
+        public bool Valid { get; set; }
+    }
+}

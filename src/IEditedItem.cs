@@ -1,0 +1,7 @@
+namespace TeachMe.Application
+{
+    public interface IEditedItem
+    {
+        EditedItemState State { get; }
+    }
+}
