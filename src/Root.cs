@@ -1015,6 +1015,7 @@ namespace TeachMe.Application
 
             // The countdown goes down by one each minute so the tray text can show the minutes
             // left; when it reaches zero or below, Resume runs.
+            if (_suspendTimer != null) _suspendTimer.Enabled = false;
             _suspendTimer = new Timer();
             _suspendTimer.Tick += OnSuspendTimerTick;
             _suspendTimer.Interval = 60000; // 1 minute

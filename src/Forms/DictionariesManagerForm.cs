@@ -293,7 +293,7 @@ namespace TeachMe.Application.Forms
                                               new object[] { true });
 
             // VeryLow is not offered in the priority column.
-            prioritiesBindingSource.DataSource = ComboBoxItemsStore.Priorities.Where(x => x.Item != Priority.VeryLow);
+            prioritiesBindingSource.DataSource = ComboBoxItemsStore.Priorities.Where(x => x.Item != Priority.VeryLow).ToList();
             InitializeDirections();
 
             grid.CellParsing += OnGridCellParsing;

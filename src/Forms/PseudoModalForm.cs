@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace TeachMe.Application.Forms
@@ -28,6 +29,12 @@ namespace TeachMe.Application.Forms
             {
                 StartPosition = FormStartPosition.Manual;
                 Location = new Point(_pseudoParent.Left + (_pseudoParent.Width - Width) / 2, _pseudoParent.Top + (_pseudoParent.Height - Height) / 2);
+            }
+
+            // Shown modeless, a form does not close on a button's DialogResult as a modal one does.
+            foreach (var button in Utilities.GetControls<Button>(this).Where(x => x.DialogResult != DialogResult.None))
+            {
+                button.Click += (sender, args) => { if (!Modal) Close(); };
             }
 
             base.OnLoad(e);

@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using TeachMe.Application;
+using TeachMe.Application.Controls;
+using TeachMe.Application.Data;
+using TeachMe.Application.Forms;
+using Xunit;
+
+namespace TeachMe.Tests
+{
+    /// <summary>
+    /// The dictionary editor (issue 8) and the entry editor (issue 10), driven through their own
+    /// controls on a Root whose settings live in a folder of its own.
+    /// </summary>
+    [Collection("Root")]
+    public class EditorsTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "teachme-editors-" + Guid.NewGuid().ToString("N"));
+        private readonly Root _root;
+
+        public EditorsTests()
+        {
+            Directory.CreateDirectory(_dir);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _dir);
+            _root = new Root();
+            _root.SetNotifyIcon(new NotifyIcon());
+        }
+
+        public void Dispose()
+        {
+            _root.Dispose();
+            Directory.Delete(_dir, true);
+        }
+
+        private static T Find<T>(Control form, string name) where T : Control
+        {
+            return (T) form.Controls.Find(name, true).Single();
+        }
+
+        private static void Pump(Func<bool> done)
+        {
+            var watch = Stopwatch.StartNew();
+            do
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(20);
+            } while (!done() && watch.ElapsedMilliseconds < 10000);
+        }
+
+        private static Dictionary Reload(Dictionary dictionary)
+        {
+            return new Dictionary(dictionary.UserData, new PrioritiesStore(new PathsProvider().Priorities));
+        }
+
+        private static string[] Texts(Dictionary dictionary)
+        {
+            return dictionary.Entries.Items.Values.OrderBy(x => x.From)
+                .Select(x => x.From + "|" + x.To + "|" + x.Example + "|" + dictionary.GetEntryPriority(x.Id)).ToArray();
+        }
+
+        [Fact]
+        public void DictionaryEditorCreatesAndEditsADictionary()
+        {
+            var path = Path.Combine(_dir, "animals.xml");
+            var create = new EntriesEditorForm(_root, _root.Dictionaries, null);
+            create.Show();
+            Find<TextBox>(create, "tbFile").Text = path;
+            Find<TextBox>(create, "tbName").Text = "Animals";
+            Find<LanguagesComboBox>(create, "cbFrom").Code = "en";
+            Find<LanguagesComboBox>(create, "cbTo").Code = "de";
+            Find<Button>(create, "bOk").PerformClick();
+
+            var dictionary = create.CreatedDictionary;
+            Assert.Same(dictionary, _root.Dictionaries.Single());
+            Assert.Equal(new[] { "Animals", "en", "de" }, new[] { Reload(dictionary).Entries.Name, Reload(dictionary).Entries.From, Reload(dictionary).Entries.To });
+
+            // Two entries in, then one changed, one deleted and one added in a second session.
+            for (var session = 0; session < 2; session++)
+            {
+                var edit = new EntriesEditorForm(_root, _root.Dictionaries, dictionary);
+                edit.Show();
+                var grid = Find<DataGridView>(edit, "grid");
+                if (session == 0)
+                {
+                    Find<TextBox>(edit, "tbDescription").Text = "Pets";
+                    Type(edit, "dog", "Hund");
+                    Type(edit, "cat", "Katze");
+                }
+                else
+                {
+                    var rows = (BindingList<EditedEntryDescriptor>) grid.DataSource;
+                    rows.Single(x => x.From == "dog").Example = "Der Hund bellt.";
+                    rows.Single(x => x.From == "dog").GridPriority = ComboItemsPriority(Priority.High);
+                    grid.CurrentCell = grid.Rows[rows.IndexOf(rows.Single(x => x.From == "cat"))].Cells[1];
+                    Find<ToolStrip>(edit, "tsMain").Items["tsbDelete"].PerformClick();
+                    Type(edit, "bird", "Vogel");
+                }
+                Find<Button>(edit, "bOk").PerformClick();
+            }
+
+            var read = Reload(dictionary);
+            Assert.Equal("Pets", read.Entries.Description);
+            Assert.Equal(new[] { "bird|Vogel||Normal", "dog|Hund|Der Hund bellt.|High" }, Texts(read));
+
+            // Cancel drops the changes.
+            var cancelled = new EntriesEditorForm(_root, _root.Dictionaries, dictionary);
+            cancelled.Show();
+            ((BindingList<EditedEntryDescriptor>) Find<DataGridView>(cancelled, "grid").DataSource).Clear();
+            Find<Button>(cancelled, "bCancel").PerformClick();
+            Assert.Equal(Texts(read), Texts(Reload(dictionary)));
+        }
+
+        /// <summary>
+        /// Adds a row with the New button and types From and To into it as a user does.
+        /// </summary>
+        private static void Type(EntriesEditorForm form, params string[] texts)
+        {
+            Find<ToolStrip>(form, "tsMain").Items["tsbNew"].PerformClick();
+            var grid = Find<DataGridView>(form, "grid");
+            for (var column = 0; column < texts.Length; column++)
+            {
+                grid.CurrentCell = grid.Rows[grid.Rows.Count - 1].Cells[column];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = texts[column];
+                grid.EndEdit();
+            }
+        }
+
+        private static TeachMe.Application.ComboItems.PriorityComboBoxItem ComboItemsPriority(Priority priority)
+        {
+            return TeachMe.Application.ComboItems.ComboBoxItemsStore.Priorities.Single(x => x.Item == priority);
+        }
+
+        [Fact]
+        public void EntryEditorSavesNewAndEditedEntriesWhenClosedWithOk()
+        {
+            var dictionary = _root.CreateNewDictionary(Path.Combine(_dir, "animals.xml"), "Animals", null, "en", "de");
+            var dog = EditedEntryDescriptor.CreateNew();
+            dog.From = "dog";
+            dictionary.UpdateEntry(dog);
+
+            var entries = new List<EditedEntryDescriptor> { EditedEntryDescriptor.Create(dictionary.Entries.Items.Values.Single(), Priority.Normal) };
+            var form = new AdvancedEntryEditorForm(_root, entries, dictionary);
+            form.Show();
+            Pump(() => form.Visible);
+            Find<TextBox>(form, "tbTo").Text = "Hund";
+            Find<ToolStrip>(form, "tsMain").Items["tsbNew"].PerformClick();
+            Find<TextBox>(form, "tbFrom").Text = "cat";
+            Find<TextBox>(form, "tbTo").Text = "Katze";
+            Find<PriorityComboBox>(form, "cbPriority").Priority = Priority.High;
+            form.DialogResult = DialogResult.OK;
+            form.Close();
+
+            Assert.Equal(new[] { "cat|Katze||High", "dog|Hund||Normal" }, Texts(Reload(dictionary)));
+        }
+
+        [Fact]
+        public void TranslationChecksAndToTextFollowEachOther()
+        {
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ServerPort.Value);
+            var dictionary = _root.CreateNewDictionary(Path.Combine(_dir, "animals.xml"), "Animals", null, "en", "cz");
+            var dog = EditedEntryDescriptor.CreateNew();
+            dog.From = "dog";
+            dictionary.UpdateEntry(dog);
+
+            var entries = new List<EditedEntryDescriptor> { EditedEntryDescriptor.Create(dictionary.Entries.Items.Values.Single(), Priority.Normal) };
+            var form = new AdvancedEntryEditorForm(_root, entries, dictionary);
+            form.Show();
+            // Shown translates the word automatically.
+            var tree = Find<TreeView>(form, "tvTranslations");
+            Pump(() => tree.Nodes.Count > 0);
+            var word = tree.Nodes[0];
+            var meanings = word.Nodes.Cast<TreeNode>().ToList();
+            Assert.Equal(new[] { "pes", "psík", "hafan" }, meanings.Select(x => x.Text));
+            var to = Find<TextBox>(form, "tbTo");
+
+            meanings[1].Checked = true;
+            Assert.Equal("psík", to.Text);
+            word.Checked = true;
+            Assert.Equal("psík, pes, hafan", to.Text);
+            Assert.True(meanings.All(x => x.Checked));
+
+            to.Text = "pes, kůň";
+            Assert.Equal(new[] { true, false, false }, meanings.Select(x => x.Checked));
+            Assert.False(word.Checked);
+            meanings[0].Checked = false;
+            Assert.Equal("kůň", to.Text);
+
+            form.Close();
+        }
+
+        private static readonly Lazy<int> ServerPort = new Lazy<int>(() =>
+            {
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                var port = ((IPEndPoint) listener.LocalEndpoint).Port;
+                listener.Stop();
+                var dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (!File.Exists(Path.Combine(dir, "stubs", "server", "server.py")))
+                {
+                    dir = Path.GetDirectoryName(dir);
+                }
+                var server = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" {1}", Path.Combine(dir, "stubs", "server", "server.py"), port))
+                                               {
+                                                   UseShellExecute = false,
+                                                   RedirectStandardOutput = true
+                                               });
+                server.StandardOutput.ReadLine();
+                AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
+                return port;
+            });
+    }
+}
