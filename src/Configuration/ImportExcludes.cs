@@ -77,6 +77,8 @@ namespace TeachMe.Application.Configuration
 			} // if
 			// Set after deserialization because _path is private and not serialized.
 			result._path = path;
+			// Attached before any check-out, so that a revert has the loaded or default words to restore.
+			result.Words.SetParent(result);
 			return result;
 		} // Load
 

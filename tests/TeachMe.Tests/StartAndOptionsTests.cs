@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using TeachMe.Application;
+using TeachMe.Application.Controls;
+using Xunit;
+using OptionsForm = TeachMe.Application.Forms.Options.OptionsForm;
+
+namespace TeachMe.Tests
+{
+    /// <summary>
+    /// The start (issue 4) and the options dialog (issue 7), on settings in a folder of their own.
+    /// </summary>
+    public class StartAndOptionsTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "teachme-start-" + Guid.NewGuid().ToString("N"));
+        private readonly Root _root;
+
+        public StartAndOptionsTests()
+        {
+            Directory.CreateDirectory(_dir);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _dir);
+            _root = new Root();
+        }
+
+        public void Dispose()
+        {
+            _root.Dispose();
+            Directory.Delete(_dir, true);
+        }
+
+        [Fact]
+        public void RootFillsTheCardsFromAnEnabledDictionary()
+        {
+            Assert.True(_root.JustInstalled);
+            Assert.Equal(0, _root.DisplayManager.EntriesCount);
+
+            var dictionary = _root.CreateNewDictionary(Path.Combine(_dir, "d.xml"), "d", null, "en", "cz");
+            dictionary.UpdateEntries(Enumerable.Range(0, 5).Select(i =>
+                {
+                    var entry = EditedEntryDescriptor.CreateNew();
+                    entry.From = "word" + i;
+                    entry.To = "slovo" + i;
+                    return entry;
+                }).ToList());
+            using (_root.UserSettings.Edit())
+            {
+                _root.UserSettings.NewEntryMode.Value = NewEntryMode.Persistent;
+                _root.UserSettings.MaxEntriesNumber.Value = 3;
+            }
+
+            Assert.Equal(3, _root.DisplayManager.EntriesCount);
+        }
+
+        [Fact]
+        public void OptionsApplySavesAndCancelReverts()
+        {
+            var settingsPath = Path.Combine(_dir, "TeachMe", "UserSettings.xml");
+            string defaultExcludes = _root.ImportExcludes.Words.Value;
+
+            var form = new OptionsForm(_root);
+            form.Show();
+            var tree = Utilities.GetControls<TreeView>(form).Single();
+            var intervals = Utilities.GetControls<IntervalComboBox>(form).Single();
+            intervals.Interval = Interval.Weekly;
+            Click(form, "bApply");
+
+            Assert.Equal(Interval.Weekly, _root.UserSettings.NewVersionCheckInterval.Value);
+            Assert.Contains("Weekly", File.ReadAllText(settingsPath));
+
+            intervals.Interval = Interval.Never;
+            tree.SelectedNode = tree.Nodes[tree.Nodes.Count - 1];
+            Utilities.GetControls<TextBox>(form).First(x => x.Text == defaultExcludes).Text = "changed";
+            Click(form, "bCancel");
+
+            Assert.False(form.Visible);
+            Assert.Equal(Interval.Weekly, _root.UserSettings.NewVersionCheckInterval.Value);
+            Assert.Equal(defaultExcludes, _root.ImportExcludes.Words.Value);
+            Assert.False(_root.UserSettings.IsCheckedOut());
+        }
+
+        private static void Click(Form form, string name)
+        {
+            Utilities.GetControls<Button>(form).Single(x => x.Name == name).PerformClick();
+            System.Windows.Forms.Application.DoEvents();
+        }
+    }
+}
