@@ -71,6 +71,15 @@ namespace TeachMe.Application.Forms
             base.OnPaint(e);
         }
 
+        /// <summary>
+        /// A press on the cards gives them the keyboard, so Escape reaches them during a drag.
+        /// </summary>
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            Focus();
+            base.OnMouseDown(e);
+        }
+
         protected override void OnKeyDown(KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape && EscapeDown != null)

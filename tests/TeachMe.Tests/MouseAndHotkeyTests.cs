@@ -118,6 +118,8 @@ namespace TeachMe.Tests
 
         private static void Click(Point position)
         {
+            // A move over the cards' window switches the hook on (a card's leave switches it off).
+            MouseHook.Instance.Enabled = true;
             Send(Messages.WM_MOUSEMOVE, position);
             Send(Messages.WM_LBUTTONDOWN, position);
             Send(Messages.WM_LBUTTONUP, position);
@@ -164,7 +166,6 @@ namespace TeachMe.Tests
                 var card = root.DisplayManager.GetEntryDescriptorOnLocation(root.MachineSettings.FirstEntryLocation);
                 Assert.Equal(DisplayedEntryPhase.Zombie, card.DisplayedEntryState.EntryPhase);
                 var body = FindPoint(card, EntryButtonType.Unknown);
-                MouseHook.Instance.Enabled = true;
 
                 Click(body);
                 Assert.Equal(DisplayedEntryPhase.Revelead, card.DisplayedEntryState.EntryPhase);
@@ -182,6 +183,9 @@ namespace TeachMe.Tests
 
                 // The pointer leaves the cards' window: the move handed on makes the card left,
                 // which switches the hook off until the pointer comes back.
+                MouseHook.Instance.Enabled = true;
+                Send(Messages.WM_MOUSEMOVE, body);
+                Assert.True(MouseHook.Instance.Enabled);
                 Send(Messages.WM_MOUSELEAVE, new Point(card.Rectangle.Right + 200, card.Rectangle.Bottom + 200));
                 Assert.False(MouseHook.Instance.Enabled);
             }
