@@ -44,12 +44,12 @@ namespace TeachMe.Application.Forms
             // 
             // bClose
             // 
+            this.bClose.DialogResult = DialogResult.OK;
             this.bClose.Location = new Point(105, 85);
             this.bClose.Name = "bClose";
             this.bClose.Size = new Size(75, 25);
             this.bClose.Text = "OK";
             this.bClose.UseVisualStyleBackColor = true;
-            this.bClose.Click += (sender, e) => Close();
             // 
             // AboutForm
             // 

@@ -82,7 +82,6 @@ namespace TeachMe.Application.Forms
         private void OnCancelClick(object sender, EventArgs e)
         {
             _workerData.Cancel();
-            Close();
         }
 
         private void OnFormClosing(object sender, FormClosingEventArgs e)
@@ -153,6 +152,7 @@ namespace TeachMe.Application.Forms
             // 
             // bCancel
             // 
+            this.bCancel.DialogResult = DialogResult.Cancel;
             this.bCancel.Location = new Point(247, 100);
             this.bCancel.Name = "bCancel";
             this.bCancel.Size = new Size(75, 25);

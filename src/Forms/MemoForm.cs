@@ -46,12 +46,12 @@ namespace TeachMe.Application.Forms
             // bClose
             // 
             this.bClose.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            this.bClose.DialogResult = DialogResult.OK;
             this.bClose.Location = new Point(347, 222);
             this.bClose.Name = "bClose";
             this.bClose.Size = new Size(75, 25);
             this.bClose.Text = "OK";
             this.bClose.UseVisualStyleBackColor = true;
-            this.bClose.Click += (sender, e) => Close();
             // 
             // MemoForm
             // 

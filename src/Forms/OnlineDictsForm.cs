@@ -84,14 +84,6 @@ namespace TeachMe.Application.Forms
             {
                 _result.Add((OnlineDictDescriptor)item.Tag);
             }
-            DialogResult = DialogResult.OK;
-            Close();
-        }
-
-        private void OnCancelClick(object sender, EventArgs e)
-        {
-            DialogResult = DialogResult.Cancel;
-            Close();
         }
 
         private void OnFormClosed(object sender, FormClosedEventArgs e)
@@ -147,6 +139,7 @@ namespace TeachMe.Application.Forms
             // bOK
             // 
             this.bOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            this.bOK.DialogResult = DialogResult.OK;
             this.bOK.Location = new Point(606, 322);
             this.bOK.Name = "bOK";
             this.bOK.Size = new Size(75, 25);
@@ -157,12 +150,12 @@ namespace TeachMe.Application.Forms
             // bCancel
             // 
             this.bCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            this.bCancel.DialogResult = DialogResult.Cancel;
             this.bCancel.Location = new Point(687, 322);
             this.bCancel.Name = "bCancel";
             this.bCancel.Size = new Size(75, 25);
             this.bCancel.Text = "Cancel";
             this.bCancel.UseVisualStyleBackColor = true;
-            this.bCancel.Click += new EventHandler(this.OnCancelClick);
             // 
             // OnlineDictsForm
             // 

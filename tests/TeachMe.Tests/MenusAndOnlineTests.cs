@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -247,6 +246,16 @@ namespace TeachMe.Tests
             Assert.StartsWith("http://", newer.Version.Setup);
 
             Assert.Equal(OnlineVersionChecker.Result.UpToDate, CheckVersion("1.1.0.0").Result);
+
+            // Root as the receiver posts a new version to the UI thread and opens NewVersionForm.
+            _root.SyncContext = SynchronizationContext.Current;
+            OnlineVersionChecker.Check(_root, _root.CurrentVersion, "id", "en-GB");
+            Pump(() => _root.FormsManager.Get<NewVersionForm>() != null, 20000);
+            var form = _root.FormsManager.Get<NewVersionForm>();
+            var links = form.Controls.OfType<LinkLabel>().Select(x => x.Text).ToList();
+            Assert.Contains(newer.Version.Setup, links);
+            Assert.Contains(newer.Version.Portable, links);
+            form.Close();
         }
 
         [Fact]
