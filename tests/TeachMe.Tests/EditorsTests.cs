@@ -21,13 +21,15 @@ namespace TeachMe.Tests
     /// controls on a Root whose settings live in a folder of its own.
     /// </summary>
     [Collection("Root")]
-    public class EditorsTests : IDisposable
+    public class EditorsTests : IDisposable, IClassFixture<StandInServer>
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "teachme-editors-" + Guid.NewGuid().ToString("N"));
         private readonly Root _root;
+        private readonly StandInServer _server;
 
-        public EditorsTests()
+        public EditorsTests(StandInServer server)
         {
+            _server = server;
             Directory.CreateDirectory(_dir);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _dir);
             _root = new Root();
@@ -165,7 +167,7 @@ namespace TeachMe.Tests
         [Fact]
         public void TranslationChecksAndToTextFollowEachOther()
         {
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ServerPort.Value);
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + _server.Port);
             var dictionary = _root.CreateNewDictionary(Path.Combine(_dir, "animals.xml"), "Animals", null, "en", "cz");
             var dog = EditedEntryDescriptor.CreateNew();
             dog.From = "dog";
@@ -196,26 +198,5 @@ namespace TeachMe.Tests
 
             form.Close();
         }
-
-        private static readonly Lazy<int> ServerPort = new Lazy<int>(() =>
-            {
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                var port = ((IPEndPoint) listener.LocalEndpoint).Port;
-                listener.Stop();
-                var dir = AppDomain.CurrentDomain.BaseDirectory;
-                while (!File.Exists(Path.Combine(dir, "stubs", "server", "server.py")))
-                {
-                    dir = Path.GetDirectoryName(dir);
-                }
-                var server = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" {1}", Path.Combine(dir, "stubs", "server", "server.py"), port))
-                                               {
-                                                   UseShellExecute = false,
-                                                   RedirectStandardOutput = true
-                                               });
-                server.StandardOutput.ReadLine();
-                AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
-                return port;
-            });
     }
 }

@@ -20,7 +20,7 @@ namespace TeachMe.Tests
     /// Each test runs a Root on settings in a folder of its own (XDG_CONFIG_HOME).
     /// </summary>
     [Collection("Root")]
-    public class MenusAndOnlineTests : IDisposable, IClassFixture<MenusAndOnlineTests.StandInServer>
+    public class MenusAndOnlineTests : IDisposable, IClassFixture<StandInServer>
     {
         private readonly StandInServer _server;
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "teachme-menus-" + Guid.NewGuid().ToString("N"));
@@ -168,42 +168,6 @@ namespace TeachMe.Tests
         }
 
         #region Stand-in server
-
-        /// <summary>
-        /// Runs stubs/server/server.py on a free 127.0.0.1 port while the class's tests run.
-        /// </summary>
-        public class StandInServer : IDisposable
-        {
-            private readonly Process _server;
-
-            public StandInServer()
-            {
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-
-                var dir = AppDomain.CurrentDomain.BaseDirectory;
-                while (!File.Exists(Path.Combine(dir, "stubs", "server", "server.py")))
-                {
-                    dir = Path.GetDirectoryName(dir);
-                }
-                _server = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" {1}", Path.Combine(dir, "stubs", "server", "server.py"), Port))
-                                            {
-                                                UseShellExecute = false,
-                                                RedirectStandardOutput = true
-                                            });
-                _server.StandardOutput.ReadLine();
-            }
-
-            public int Port { get; private set; }
-
-            public void Dispose()
-            {
-                _server.Kill();
-                _server.WaitForExit();
-            }
-        }
 
         /// <summary>
         /// WebClient reaches the server names of the code through the stand-in as its proxy.
