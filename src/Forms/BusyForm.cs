@@ -156,7 +156,7 @@ namespace TeachMe.Application.Forms
             this.bCancel.Location = new Point(247, 100);
             this.bCancel.Name = "bCancel";
             this.bCancel.Size = new Size(75, 25);
-            this.bCancel.Text = "Cancel";
+            this.bCancel.Text = Properties.Resources.Cancel;
             this.bCancel.UseVisualStyleBackColor = true;
             this.bCancel.Click += new EventHandler(this.OnCancelClick);
             // 

@@ -160,11 +160,6 @@ namespace TeachMe.Application.Forms
             e.Cancel = true;
         }
 
-        private static string ResourceText(string name)
-        {
-            return Resources.ResourceManager.GetString(name);
-        }
-
         #region Layout
 
         private TableLayoutPanel fields;
@@ -213,11 +208,11 @@ namespace TeachMe.Application.Forms
             this.fields.Dock = DockStyle.Top;
             this.fields.Name = "fields";
             this.fields.Padding = new Padding(6);
-            AddField("DictionaryEditorFile", this.tbFile, 0);
-            AddField("DictionaryEditorName", this.tbName, 1);
-            AddField("DictionaryEditorDescription", this.tbDescription, 2);
-            AddField("DictionaryEditorFromLanguage", this.cbFrom, 3);
-            AddField("DictionaryEditorToLanguage", this.cbTo, 4);
+            AddField(Resources.DictionaryEditorFile, this.tbFile, 0);
+            AddField(Resources.DictionaryEditorName, this.tbName, 1);
+            AddField(Resources.DictionaryEditorDescription, this.tbDescription, 2);
+            AddField(Resources.DictionaryEditorFromLanguage, this.cbFrom, 3);
+            AddField(Resources.DictionaryEditorToLanguage, this.cbTo, 4);
             this.fields.Controls.Add(this.bBrowse, 2, 0);
             // 
             // tbFile
@@ -275,7 +270,7 @@ namespace TeachMe.Application.Forms
             this.grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             this.grid.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "From", HeaderText = Resources.FromColumn, Name = "colFrom" });
             this.grid.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "To", HeaderText = Resources.ToColumn, Name = "colTo" });
-            this.grid.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Example", HeaderText = ResourceText("ExampleColumn"), Name = "colExample" });
+            this.grid.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Example", HeaderText = Resources.ExampleColumn, Name = "colExample" });
             this.grid.Columns.Add(new DataGridViewComboBoxColumn
                                       {
                                           DataPropertyName = "GridPriority",
@@ -315,7 +310,7 @@ namespace TeachMe.Application.Forms
             this.bCancel.Location = new Point(363, 8);
             this.bCancel.Name = "bCancel";
             this.bCancel.Size = new Size(75, 25);
-            this.bCancel.Text = ResourceText("ButtonCancel");
+            this.bCancel.Text = Resources.Cancel;
             this.bCancel.UseVisualStyleBackColor = true;
             this.bCancel.Click += OnCancelClick;
             // 
@@ -333,7 +328,7 @@ namespace TeachMe.Application.Forms
             this.Name = "EntriesEditorForm";
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterScreen;
-            this.Text = ResourceText(_dictionary == null ? "DictionaryEditorCreateCaption" : "DictionaryEditorEditCaption");
+            this.Text = _dictionary == null ? Resources.DictionaryEditorCreateCaption : Resources.DictionaryEditorEditCaption;
             this.fields.ResumeLayout(false);
             this.fields.PerformLayout();
             ((ISupportInitialize) (this.grid)).EndInit();
@@ -342,10 +337,10 @@ namespace TeachMe.Application.Forms
             this.PerformLayout();
         }
 
-        private void AddField(string captionName, Control control, int row)
+        private void AddField(string caption, Control control, int row)
         {
             this.fields.RowStyles.Add(new RowStyle(SizeType.AutoSize));
-            this.fields.Controls.Add(new Label { AutoSize = true, Anchor = AnchorStyles.Left, Text = ResourceText(captionName) }, 0, row);
+            this.fields.Controls.Add(new Label { AutoSize = true, Anchor = AnchorStyles.Left, Text = caption }, 0, row);
             control.Dock = DockStyle.Fill;
             this.fields.Controls.Add(control, 1, row);
         }

@@ -110,18 +110,18 @@ namespace TeachMe.Application.Forms
             // 
             // columns
             // 
-            this.chName.Text = "Name";
+            this.chName.Text = Properties.Resources.ColumnName;
             this.chName.Width = 170;
-            this.chDescription.Text = "Description";
+            this.chDescription.Text = Properties.Resources.ColumnDescription;
             this.chDescription.Width = 200;
-            this.chLanguages.Text = "Languages";
+            this.chLanguages.Text = Properties.Resources.ColumnLanguages;
             this.chLanguages.Width = 130;
-            this.chAuthor.Text = "Author";
+            this.chAuthor.Text = Properties.Resources.ColumnAuthor;
             this.chAuthor.Width = 100;
             this.chEntries.Text = Properties.Resources.Entries;
             this.chEntries.TextAlign = HorizontalAlignment.Right;
             this.chEntries.Width = 60;
-            this.chDownloads.Text = "Downloads";
+            this.chDownloads.Text = Properties.Resources.ColumnDownloads;
             this.chDownloads.TextAlign = HorizontalAlignment.Right;
             this.chDownloads.Width = 70;
             // 
@@ -154,7 +154,7 @@ namespace TeachMe.Application.Forms
             this.bCancel.Location = new Point(687, 322);
             this.bCancel.Name = "bCancel";
             this.bCancel.Size = new Size(75, 25);
-            this.bCancel.Text = "Cancel";
+            this.bCancel.Text = Properties.Resources.Cancel;
             this.bCancel.UseVisualStyleBackColor = true;
             // 
             // OnlineDictsForm

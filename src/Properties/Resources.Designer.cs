@@ -81,6 +81,186 @@ namespace TeachMe.Application.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to New dictionary.
+        /// </summary>
+        internal static string DictionaryEditorCreateCaption {
+            get {
+                return ResourceManager.GetString("DictionaryEditorCreateCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit dictionary.
+        /// </summary>
+        internal static string DictionaryEditorEditCaption {
+            get {
+                return ResourceManager.GetString("DictionaryEditorEditCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File:.
+        /// </summary>
+        internal static string DictionaryEditorFile {
+            get {
+                return ResourceManager.GetString("DictionaryEditorFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Name:.
+        /// </summary>
+        internal static string DictionaryEditorName {
+            get {
+                return ResourceManager.GetString("DictionaryEditorName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Description:.
+        /// </summary>
+        internal static string DictionaryEditorDescription {
+            get {
+                return ResourceManager.GetString("DictionaryEditorDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Language of words:.
+        /// </summary>
+        internal static string DictionaryEditorFromLanguage {
+            get {
+                return ResourceManager.GetString("DictionaryEditorFromLanguage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Language of translations:.
+        /// </summary>
+        internal static string DictionaryEditorToLanguage {
+            get {
+                return ResourceManager.GetString("DictionaryEditorToLanguage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Example.
+        /// </summary>
+        internal static string ExampleColumn {
+            get {
+                return ResourceManager.GetString("ExampleColumn", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cancel.
+        /// </summary>
+        internal static string Cancel {
+            get {
+                return ResourceManager.GetString("Cancel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Name.
+        /// </summary>
+        internal static string ColumnName {
+            get {
+                return ResourceManager.GetString("ColumnName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Description.
+        /// </summary>
+        internal static string ColumnDescription {
+            get {
+                return ResourceManager.GetString("ColumnDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Languages.
+        /// </summary>
+        internal static string ColumnLanguages {
+            get {
+                return ResourceManager.GetString("ColumnLanguages", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Author.
+        /// </summary>
+        internal static string ColumnAuthor {
+            get {
+                return ResourceManager.GetString("ColumnAuthor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Downloads.
+        /// </summary>
+        internal static string ColumnDownloads {
+            get {
+                return ResourceManager.GetString("ColumnDownloads", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New entry every (minutes):.
+        /// </summary>
+        internal static string IntervalsNewEntry {
+            get {
+                return ResourceManager.GetString("IntervalsNewEntry", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reveal the translation after (seconds):.
+        /// </summary>
+        internal static string IntervalsHint {
+            get {
+                return ResourceManager.GetString("IntervalsHint", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Turbo mode: new entry every (seconds):.
+        /// </summary>
+        internal static string IntervalsTurboMode {
+            get {
+                return ResourceManager.GetString("IntervalsTurboMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Suspend by hotkey for (minutes):.
+        /// </summary>
+        internal static string IntervalsHotkeySuspend {
+            get {
+                return ResourceManager.GetString("IntervalsHotkeySuspend", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Suspend menu offers (minutes, separated by ;):.
+        /// </summary>
+        internal static string IntervalsSuspendList {
+            get {
+                return ResourceManager.GetString("IntervalsSuspendList", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Entries on screen menu offers (separated by ;):.
+        /// </summary>
+        internal static string IntervalsMaxEntriesList {
+            get {
+                return ResourceManager.GetString("IntervalsMaxEntriesList", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to TeachMe is already running. Look for its icon in the notification area..
         /// </summary>
         internal static string AlreadyRunning {

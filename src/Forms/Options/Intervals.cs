@@ -66,12 +66,12 @@ namespace TeachMe.Application.Forms.Options
             this.captionGroup1.Dock = DockStyle.Top;
             this.captionGroup1.Name = "captionGroup1";
             this.captionGroup1.Size = new Size(400, 250);
-            this.nudNewEntryInterval = AddNumber("IntervalsNewEntry", 0, 1440);
-            this.nudHintInterval = AddNumber("IntervalsHint", 1, 600);
-            this.nudTurboModeInterval = AddNumber("IntervalsTurboMode", 2, 600);
-            this.nudHotkeySuspendInterval = AddNumber("IntervalsHotkeySuspend", 3, 1440);
-            this.tbSuspendIntervals = AddList("IntervalsSuspendList", 4);
-            this.tbMaxEntriesNumbers = AddList("IntervalsMaxEntriesList", 5);
+            this.nudNewEntryInterval = AddNumber(Properties.Resources.IntervalsNewEntry, 0, 1440);
+            this.nudHintInterval = AddNumber(Properties.Resources.IntervalsHint, 1, 600);
+            this.nudTurboModeInterval = AddNumber(Properties.Resources.IntervalsTurboMode, 2, 600);
+            this.nudHotkeySuspendInterval = AddNumber(Properties.Resources.IntervalsHotkeySuspend, 3, 1440);
+            this.tbSuspendIntervals = AddList(Properties.Resources.IntervalsSuspendList, 4);
+            this.tbMaxEntriesNumbers = AddList(Properties.Resources.IntervalsMaxEntriesList, 5);
             // 
             // Intervals
             // 
@@ -82,22 +82,22 @@ namespace TeachMe.Application.Forms.Options
             this.ResumeLayout(false);
         }
 
-        private Label AddLabel(string resourceName, int row)
+        private Label AddLabel(string caption, int row)
         {
             var label = new Label
                             {
                                 AutoEllipsis = true,
                                 Location = new Point(10, 38 + row * 34),
                                 Size = new Size(250, 20),
-                                Text = Properties.Resources.ResourceManager.GetString(resourceName)
+                                Text = caption
                             };
             this.captionGroup1.Controls.Add(label);
             return label;
         }
 
-        private NumericUpDown AddNumber(string resourceName, int row, int maximum)
+        private NumericUpDown AddNumber(string caption, int row, int maximum)
         {
-            AddLabel(resourceName, row);
+            AddLabel(caption, row);
             var numericUpDown = new NumericUpDown
                                     {
                                         Location = new Point(265, 35 + row * 34),
@@ -109,9 +109,9 @@ namespace TeachMe.Application.Forms.Options
             return numericUpDown;
         }
 
-        private TextBox AddList(string resourceName, int row)
+        private TextBox AddList(string caption, int row)
         {
-            AddLabel(resourceName, row);
+            AddLabel(caption, row);
             var textBox = new TextBox
                               {
                                   Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right,
