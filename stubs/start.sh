@@ -14,7 +14,7 @@ python3 stubs/server/server.py "$port" >/tmp/teachme-server.log 2>&1 &
 server=$!
 trap 'kill $server 2>/dev/null || true' EXIT
 
-if command -v trayer >/dev/null && pgrep -x Xvfb >/dev/null && ! pgrep -x trayer >/dev/null; then
+if command -v trayer >/dev/null && pgrep -x Xvfb >/dev/null && ! xwininfo -root -tree 2>/dev/null | grep -q '"trayer"'; then
     trayer --edge top --align right --widthtype request --height 24 >/dev/null 2>&1 &
 fi
 
