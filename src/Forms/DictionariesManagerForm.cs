@@ -297,6 +297,24 @@ namespace TeachMe.Application.Forms
             InitializeDirections();
 
             grid.CellParsing += OnGridCellParsing;
+            // Mono raises no CellParsing and starts a combo editor on no item: the converter parses
+            // the edited text, and the editor starts on the cell's item.
+            TypeDescriptor.AddAttributes(typeof(PriorityComboBoxItem), new TypeConverterAttribute(typeof(ComboItemConverter)));
+            TypeDescriptor.AddAttributes(typeof(DirectionComboBoxItem), new TypeConverterAttribute(typeof(ComboItemConverter)));
+            grid.EditingControlShowing += (sender, e) => { if (e.Control is ComboBox) ((ComboBox)e.Control).SelectedItem = grid.CurrentCell.Value; };
+        }
+
+        internal class ComboItemConverter : TypeConverter
+        {
+            public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+            {
+                return sourceType == typeof(string);
+            }
+
+            public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
+            {
+                return ComboBoxItemsStore.Priorities.Cast<object>().Concat(ComboBoxItemsStore.Directions).First(x => x.ToString().Equals(value));
+            }
         }
 
         private void InitializePriorityChanger()
@@ -460,7 +478,9 @@ namespace TeachMe.Application.Forms
 
             foreach (var item in _deletedDictionaries)
             {
-                _root.AddNewDictionary(item.Dictionary.UserData.Path);
+                // Added back with the settings it had, not with the defaults of a new one.
+                var userData = item.Dictionary.UserData;
+                _root.AddNewDictionary(userData.Path).UpdateUserSettings(userData.Enabled, userData.EntryTextDirection, userData.Priority);
             }
         }
 
