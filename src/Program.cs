@@ -1,9 +1,11 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using log4net.Config;
 using TeachMe.Application.Enums;
 using TeachMe.Application.Events;
+using TeachMe.Application.Win32;
 
 namespace TeachMe.Application
 {
@@ -43,6 +45,9 @@ namespace TeachMe.Application
             // A named mutex enforces a single instance; only the process that created it proceeds.
             using (var mt = new Mutex(true, "996cf813-a25b-4b07-b30b-d7a1d3fe696f", out createdNew))
             {
+                // Mono keeps a named mutex within its process, so the host is asked for one as well.
+                createdNew &= NativeMethods.CreateMutex(IntPtr.Zero, true, "TeachMe-996cf813-a25b-4b07-b30b-d7a1d3fe696f") != IntPtr.Zero
+                              && Marshal.GetLastWin32Error() != Constants.ERROR_ALREADY_EXISTS;
                 if (createdNew)
                 {
                     XmlConfigurator.Configure();

@@ -1,8 +1,14 @@
-/* Stand-in for the global atom table of Windows' kernel32.dll, which these machines lack:
- * libkernel32.so exports GlobalAddAtom and GlobalDeleteAtom as the program declares them.
- * String atoms are handed out from 0xC000 up, counted per name, and freed at the last delete. */
+/* Stand-in for the global atom table and the named mutexes of Windows' kernel32.dll, which these
+ * machines lack: libkernel32.so exports GlobalAddAtom, GlobalDeleteAtom and CreateMutexW as the
+ * program declares them. String atoms are handed out from 0xC000 up, counted per name, and freed at
+ * the last delete. A named mutex is a lock on a file of that name in /tmp, held until the process
+ * ends, so that another process asking for the same name is told it exists already. */
+#include <errno.h>
+#include <fcntl.h>
 #include <stdint.h>
+#include <stdio.h>
 #include <stdlib.h>
+#include <sys/file.h>
 
 #define FIRST_ATOM 0xC000
 #define MAX_ATOMS 0x4000
@@ -52,4 +58,23 @@ uint16_t GlobalDeleteAtom(uint16_t atom)
         names[i] = NULL;
     }
     return 0;
+}
+
+#define ERROR_ALREADY_EXISTS 183
+
+intptr_t CreateMutexW(void *attributes, int initial_owner, const uint16_t *name)
+{
+    char path[300];
+    int fd, n = snprintf(path, sizeof path, "/tmp/.mutex-");
+
+    (void)attributes;
+    (void)initial_owner;
+    for (; name && *name && n < (int)sizeof path - 1; name++)
+        path[n++] = *name < 128 && *name != '/' ? (char)*name : '_';
+    path[n] = 0;
+    fd = open(path, O_RDWR | O_CREAT, 0666);
+    if (fd < 0)
+        return 0;
+    errno = flock(fd, LOCK_EX | LOCK_NB) == 0 ? 0 : ERROR_ALREADY_EXISTS;
+    return fd + 1;
 }
