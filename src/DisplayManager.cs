@@ -102,6 +102,7 @@ namespace TeachMe.Application
             public void ShowEntries()
             {
                 _form.Activate();
+                _form.BringToFront();
             }
         }
         private readonly MouseManager _mouseManager;
