@@ -10,7 +10,7 @@ dotnet build src/TeachMe.csproj -c Release -v q -nologo
 bin="$root/src/bin/Release/net48"
 
 port="${TEACHME_SERVER_PORT:-8931}"
-python3 stubs/server/server.py "$port" >/tmp/teachme-server.log 2>&1 &
+python3 stubs/server/server.py "$port" >"/tmp/teachme-server-$port.log" 2>&1 &
 server=$!
 trap 'kill $server 2>/dev/null || true' EXIT
 
