@@ -15,24 +15,8 @@ namespace TeachMe.Tests
     /// The dictionaries manager (issue 8): OK stores its changes in the user settings, Cancel undoes
     /// additions and removals; on settings in a folder of their own.
     /// </summary>
-    public class DictionariesManagerTests : IDisposable
+    public class DictionariesManagerTests : RootTest
     {
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "teachme-manager-" + Guid.NewGuid().ToString("N"));
-        private readonly Root _root;
-
-        public DictionariesManagerTests()
-        {
-            Directory.CreateDirectory(_dir);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _dir);
-            _root = new Root();
-        }
-
-        public void Dispose()
-        {
-            _root.Dispose();
-            Directory.Delete(_dir, true);
-        }
-
         [Fact]
         public void OkStoresRemovalDirectionAndDisablingInTheUserSettings()
         {

@@ -21,40 +21,18 @@ namespace TeachMe.Tests
     /// controls on a Root whose settings live in a folder of its own.
     /// </summary>
     [Collection("Root")]
-    public class EditorsTests : IDisposable, IClassFixture<StandInServer>
+    public class EditorsTests : RootTest, IClassFixture<StandInServer>
     {
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "teachme-editors-" + Guid.NewGuid().ToString("N"));
-        private readonly Root _root;
         private readonly StandInServer _server;
 
         public EditorsTests(StandInServer server)
         {
             _server = server;
-            Directory.CreateDirectory(_dir);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _dir);
-            _root = new Root();
-            _root.SetNotifyIcon(new NotifyIcon());
-        }
-
-        public void Dispose()
-        {
-            _root.Dispose();
-            Directory.Delete(_dir, true);
         }
 
         private static T Find<T>(Control form, string name) where T : Control
         {
             return (T) form.Controls.Find(name, true).Single();
-        }
-
-        private static void Pump(Func<bool> done)
-        {
-            var watch = Stopwatch.StartNew();
-            do
-            {
-                System.Windows.Forms.Application.DoEvents();
-                Thread.Sleep(20);
-            } while (!done() && watch.ElapsedMilliseconds < 10000);
         }
 
         private static Dictionary Reload(Dictionary dictionary)
@@ -152,7 +130,7 @@ namespace TeachMe.Tests
             var entries = new List<EditedEntryDescriptor> { EditedEntryDescriptor.Create(dictionary.Entries.Items.Values.Single(), Priority.Normal) };
             var form = new AdvancedEntryEditorForm(_root, entries, dictionary);
             form.Show();
-            Pump(() => form.Visible);
+            Pump(() => form.Visible, 10000);
             Find<TextBox>(form, "tbTo").Text = "Hund";
             Find<ToolStrip>(form, "tsMain").Items["tsbNew"].PerformClick();
             Find<TextBox>(form, "tbFrom").Text = "cat";
@@ -178,7 +156,7 @@ namespace TeachMe.Tests
             form.Show();
             // Shown translates the word automatically.
             var tree = Find<TreeView>(form, "tvTranslations");
-            Pump(() => tree.Nodes.Count > 0);
+            Pump(() => tree.Nodes.Count > 0, 10000);
             var word = tree.Nodes[0];
             var meanings = word.Nodes.Cast<TreeNode>().ToList();
             Assert.Equal(new[] { "pes", "psík", "hafan" }, meanings.Select(x => x.Text));

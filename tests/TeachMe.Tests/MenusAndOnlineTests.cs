@@ -20,25 +20,13 @@ namespace TeachMe.Tests
     /// Each test runs a Root on settings in a folder of its own (XDG_CONFIG_HOME).
     /// </summary>
     [Collection("Root")]
-    public class MenusAndOnlineTests : IDisposable, IClassFixture<StandInServer>
+    public class MenusAndOnlineTests : RootTest, IClassFixture<StandInServer>
     {
         private readonly StandInServer _server;
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "teachme-menus-" + Guid.NewGuid().ToString("N"));
-        private readonly Root _root;
 
         public MenusAndOnlineTests(StandInServer server)
         {
             _server = server;
-            Directory.CreateDirectory(_dir);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _dir);
-            _root = new Root();
-            _root.SetNotifyIcon(new NotifyIcon());
-        }
-
-        public void Dispose()
-        {
-            _root.Dispose();
-            Directory.Delete(_dir, true);
         }
 
         private Dictionary CreateDictionary(string name, params string[] words)
@@ -155,16 +143,6 @@ namespace TeachMe.Tests
             _root.DisplayManager.CloseEntries();
             Pump(() => false, 2500);
             Assert.Equal(0, _root.DisplayManager.EntriesCount);
-        }
-
-        private static void Pump(Func<bool> done, int milliseconds)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < milliseconds)
-            {
-                System.Windows.Forms.Application.DoEvents();
-                Thread.Sleep(20);
-            }
         }
 
         #region Stand-in server

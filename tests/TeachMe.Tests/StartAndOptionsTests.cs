@@ -12,24 +12,8 @@ namespace TeachMe.Tests
     /// <summary>
     /// The start (issue 4) and the options dialog (issue 7), on settings in a folder of their own.
     /// </summary>
-    public class StartAndOptionsTests : IDisposable
+    public class StartAndOptionsTests : RootTest
     {
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "teachme-start-" + Guid.NewGuid().ToString("N"));
-        private readonly Root _root;
-
-        public StartAndOptionsTests()
-        {
-            Directory.CreateDirectory(_dir);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _dir);
-            _root = new Root();
-        }
-
-        public void Dispose()
-        {
-            _root.Dispose();
-            Directory.Delete(_dir, true);
-        }
-
         [Fact]
         public void RootFillsTheCardsFromAnEnabledDictionary()
         {
