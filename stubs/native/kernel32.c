@@ -1,14 +1,16 @@
 /* Stand-in for the global atom table and the named mutexes of Windows' kernel32.dll, which these
  * machines lack: libkernel32.so exports GlobalAddAtom, GlobalDeleteAtom and CreateMutexW as the
  * program declares them. String atoms are handed out from 0xC000 up, counted per name, and freed at
- * the last delete. A named mutex is a lock on a file of that name in /tmp, held until the process
- * ends, so that another process asking for the same name is told it exists already. */
+ * the last delete. A named mutex is a lock on a file of that name in /tmp (one per user, as Windows
+ * keeps one per session), held until the process ends, so that another process asking for the same
+ * name is told it exists already. */
 #include <errno.h>
 #include <fcntl.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <sys/file.h>
+#include <unistd.h>
 
 #define FIRST_ATOM 0xC000
 #define MAX_ATOMS 0x4000
@@ -65,7 +67,7 @@ uint16_t GlobalDeleteAtom(uint16_t atom)
 intptr_t CreateMutexW(void *attributes, int initial_owner, const uint16_t *name)
 {
     char path[300];
-    int fd, n = snprintf(path, sizeof path, "/tmp/.mutex-");
+    int fd, n = snprintf(path, sizeof path, "/tmp/.mutex-%u-", (unsigned)getuid());
 
     (void)attributes;
     (void)initial_owner;
