@@ -40,6 +40,22 @@ namespace TeachMe.Tests
             return new Dictionary(dictionary.UserData, new PrioritiesStore(new PathsProvider().Priorities));
         }
 
+        /// <summary>
+        /// Opens the entry editor on the one entry "dog" of a new dictionary from English.
+        /// </summary>
+        private AdvancedEntryEditorForm ShowEntryEditorOnDog(string to, out Dictionary dictionary)
+        {
+            dictionary = _root.CreateNewDictionary(Path.Combine(_dir, "animals.xml"), "Animals", null, "en", to);
+            var dog = EditedEntryDescriptor.CreateNew();
+            dog.From = "dog";
+            dictionary.UpdateEntry(dog);
+
+            var entries = new List<EditedEntryDescriptor> { EditedEntryDescriptor.Create(dictionary.Entries.Items.Values.Single(), Priority.Normal) };
+            var form = new AdvancedEntryEditorForm(_root, entries, dictionary);
+            form.Show();
+            return form;
+        }
+
         private static string[] Texts(Dictionary dictionary)
         {
             return dictionary.Entries.Items.Values.OrderBy(x => x.From)
@@ -122,14 +138,8 @@ namespace TeachMe.Tests
         [Fact]
         public void EntryEditorSavesNewAndEditedEntriesWhenClosedWithOk()
         {
-            var dictionary = _root.CreateNewDictionary(Path.Combine(_dir, "animals.xml"), "Animals", null, "en", "de");
-            var dog = EditedEntryDescriptor.CreateNew();
-            dog.From = "dog";
-            dictionary.UpdateEntry(dog);
-
-            var entries = new List<EditedEntryDescriptor> { EditedEntryDescriptor.Create(dictionary.Entries.Items.Values.Single(), Priority.Normal) };
-            var form = new AdvancedEntryEditorForm(_root, entries, dictionary);
-            form.Show();
+            Dictionary dictionary;
+            var form = ShowEntryEditorOnDog("de", out dictionary);
             Pump(() => form.Visible, 10000);
             Find<TextBox>(form, "tbTo").Text = "Hund";
             Find<ToolStrip>(form, "tsMain").Items["tsbNew"].PerformClick();
@@ -146,14 +156,8 @@ namespace TeachMe.Tests
         public void TranslationChecksAndToTextFollowEachOther()
         {
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + _server.Port);
-            var dictionary = _root.CreateNewDictionary(Path.Combine(_dir, "animals.xml"), "Animals", null, "en", "cz");
-            var dog = EditedEntryDescriptor.CreateNew();
-            dog.From = "dog";
-            dictionary.UpdateEntry(dog);
-
-            var entries = new List<EditedEntryDescriptor> { EditedEntryDescriptor.Create(dictionary.Entries.Items.Values.Single(), Priority.Normal) };
-            var form = new AdvancedEntryEditorForm(_root, entries, dictionary);
-            form.Show();
+            Dictionary dictionary;
+            var form = ShowEntryEditorOnDog("cz", out dictionary);
             // Shown translates the word automatically.
             var tree = Find<TreeView>(form, "tvTranslations");
             Pump(() => tree.Nodes.Count > 0, 10000);
