@@ -301,9 +301,7 @@ namespace TeachMe.Application.Data
                         Priorities.Items.Add(newEntryId, descriptor.Priority);
                     }
                 }
-                // This save goes straight to editor.Save, so a failure here is not wrapped in a
-                // DictionaryException the way SaveXml failures are.
-                editor.Save();
+                SaveXml(editor);
             }
 
             // Fire modified

@@ -89,6 +89,22 @@ namespace TeachMe.Tests
         }
 
         [Fact]
+        public void PriorityThatCannotBeSavedGivesTheDictionaryException()
+        {
+            var dictionary = Dictionary.Create(new NewDictionaryData
+            {
+                UserData = new DictionaryUserData { Path = In("words.xml") }, PrioritiesStore = new PrioritiesStore(_dir), Name = "n", From = "en", To = "cz"
+            });
+            dictionary.UpdateEntries(new List<EditedEntryDescriptor> { NewEntry("dog", "pes", null, Priority.Normal) });
+
+            // Held open without write sharing, the priorities file cannot be written, as if read-only.
+            using (new FileStream(dictionary.Priorities.Path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Throws<DictionaryException>(() => dictionary.SetEntryPriority(dictionary.Entries.Items.Keys.Single(), Priority.High));
+            }
+        }
+
+        [Fact]
         public void UserSettingsAreSavedOnLastCheckInRevertedAndLoaded()
         {
             var path = In("UserSettings.xml");
