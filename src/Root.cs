@@ -776,7 +776,6 @@ namespace TeachMe.Application
                                                      EntryTextDirection = EntryTextDirection.FromTo,
                                                      Priority = Priority.Normal
                                                  };
-            _userSettings.DictionariesUserData.Add(userData);
             var data = new NewDictionaryData();
             data.UserData = userData;
             data.PrioritiesStore = _prioritiesStore;
@@ -785,6 +784,7 @@ namespace TeachMe.Application
             data.To = to;
             data.Description = description;
             var dictionary = Dictionary.Create(data);
+            _userSettings.DictionariesUserData.Add(userData);
             dictionary.EntriesModified += OnDictionaryEntriesModified;
             dictionary.UserSettingsModified += OnDictionaryUserSettingsModified;
             _dictionaries.Add(dictionary);
@@ -798,8 +798,8 @@ namespace TeachMe.Application
             userData.Enabled = true;
             userData.EntryTextDirection = EntryTextDirection.FromTo;
             userData.Priority = Priority.Normal;
-            _userSettings.DictionariesUserData.Add(userData);
             var dictionary = new Dictionary(userData, _prioritiesStore);
+            _userSettings.DictionariesUserData.Add(userData);
             dictionary.EntriesModified += OnDictionaryEntriesModified;
             dictionary.UserSettingsModified += OnDictionaryUserSettingsModified;
             _dictionaries.Add(dictionary);
@@ -861,7 +861,7 @@ namespace TeachMe.Application
                 {
                     theme = ThemeLoader.LoadFromArchive(_temporaryContentManager, path);
                 }
-                catch (ThemeException e)
+                catch (Exception e)
                 {
                     Logging.Error(GetType(), e, "Theme '{0}' could not be loaded.", path);
                 }

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using TeachMe.Application;
 using TeachMe.Application.ComboItems;
 using TeachMe.Application.Data;
+using TeachMe.Application.Exceptions;
 using TeachMe.Application.Forms;
 using Xunit;
 
@@ -70,6 +71,17 @@ namespace TeachMe.Tests
             Assert.Equal(Priority.High, restored.UserData.Priority);
             Assert.Equal(new[] { restored.UserData }, _root.UserSettings.DictionariesUserData);
             Assert.False(_root.UserSettings.IsCheckedOut());
+        }
+
+        [Fact]
+        public void DictionaryThatIsRefusedIsNotKeptInTheSettings()
+        {
+            File.WriteAllText(Path.Combine(_dir, "notes.txt"), "not a dictionary");
+            Assert.Throws<DictionaryException>(() => _root.AddNewDictionary(Path.Combine(_dir, "notes.txt")));
+            Assert.Throws<DictionaryException>(() => _root.CreateNewDictionary("/nonexistent/dir/Bad.xml", "Bad", null, "en", "cz"));
+
+            Assert.Empty(_root.UserSettings.DictionariesUserData);
+            Assert.Empty(_root.Dictionaries);
         }
 
         private DictionariesManagerForm Open()

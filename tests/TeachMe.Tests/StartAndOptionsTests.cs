@@ -64,6 +64,19 @@ namespace TeachMe.Tests
             Assert.False(_root.UserSettings.IsCheckedOut());
         }
 
+        [Fact]
+        public void DamagedThemeFileGivesWayToTheDefaultTheme()
+        {
+            var path = Path.Combine(_dir, "damaged.tme");
+            File.WriteAllText(path, "not a theme");
+            using (_root.UserSettings.Edit())
+            {
+                _root.UserSettings.CurrentThemePath = path;
+            }
+
+            Assert.Equal("Default", _root.CurrentTheme.Name);
+        }
+
         private static void Click(Form form, string name)
         {
             Utilities.GetControls<Button>(form).Single(x => x.Name == name).PerformClick();
