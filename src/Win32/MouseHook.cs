@@ -61,7 +61,8 @@ namespace TeachMe.Application.Win32
             else if (kind < Messages.WM_MOUSEFIRST || kind > Messages.WM_MOUSELAST)
                 return false;
 
-            if (Enabled)
+            // A menu's own clicks are the menu's alone, so none over an open menu is handed on.
+            if (Enabled && !(Control.FromHandle(m.HWnd) is ToolStripDropDown))
             {
                 var handler = NativeWindow.FromHandle(ReceiverHandle) as MessageHandler;
                 var position = Control.MousePosition;
