@@ -303,6 +303,10 @@ namespace TeachMe.Application
 
         private void OnAddDictionaryUI(object sender, Events.InputEventArgs<Data.Dictionary> e)
         {
+            // No dialog's OK saves the settings on this path, so the added dictionary is saved here.
+            using (_root.UserSettings.Edit())
+            {
+            }
             _root.DisplayEntry();
         }
 

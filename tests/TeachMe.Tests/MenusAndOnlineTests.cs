@@ -230,6 +230,36 @@ namespace TeachMe.Tests
             Assert.Equal(int.Parse(chosen.Entries), dictionary.Entries.Count);
         }
 
+        [Fact]
+        public void DictionaryDownloadedFromTheTrayMenuIsKeptInTheSettings()
+        {
+            UseServer();
+            _root.MachineSettings.LastBrowseDirectory = _dir;
+
+            Click(ContextMenuType.Tray, ContextMenuActionType.DownloadDictionaries);
+            var form = _root.FormsManager.Get<OnlineDictsForm>();
+            var list = form.Controls.OfType<ListView>().Single();
+            Pump(() => list.Items.Count > 0 && _root.FormsManager.Count == 1, 20000);
+            list.Items[1].Checked = true;
+            // Once downloaded, the folder dialog opens on the last folder; it is answered with OK.
+            var timer = new System.Windows.Forms.Timer { Interval = 200, Enabled = true };
+            timer.Tick += (sender, e) =>
+                {
+                    var dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.GetType().Assembly == typeof(Form).Assembly);
+                    if (dialog != null)
+                    {
+                        timer.Stop();
+                        ((Button)dialog.AcceptButton).PerformClick();
+                    }
+                };
+            ((Button)form.AcceptButton).PerformClick();
+            Pump(() => _root.Dictionaries.Count == 1, 20000);
+            timer.Dispose();
+
+            Assert.Equal("English - Czech: Animals", _root.Dictionaries.Single().Entries.Name);
+            Assert.Equal(Path.Combine(_dir, "english-czech-animals.xml"), SavedUserData(_root.Dictionaries.Single()).Path);
+        }
+
         #endregion
     }
 }
