@@ -2,6 +2,7 @@ using TeachMe.Application.Data;
 
 namespace TeachMe.Application.ComboItems
 {
+  [System.ComponentModel.TypeConverter(typeof(Forms.DictionariesManagerForm.ComboItemConverter))]
   public class DirectionComboBoxItem : ComboBoxItem<EntryTextDirection>
   {
     #region Constructors

@@ -5,6 +5,7 @@ namespace TeachMe.Application.ComboItems
     /// <summary>
     /// combo box item for Priority values - properly initialized
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(Forms.DictionariesManagerForm.ComboItemConverter))]
     public class PriorityComboBoxItem : ComboBoxItem<Priority>
     {
         /// <summary>

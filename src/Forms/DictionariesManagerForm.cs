@@ -297,10 +297,8 @@ namespace TeachMe.Application.Forms
             InitializeDirections();
 
             grid.CellParsing += OnGridCellParsing;
-            // Mono raises no CellParsing and starts a combo editor on no item: the converter parses
-            // the edited text, and the editor starts on the cell's item.
-            TypeDescriptor.AddAttributes(typeof(PriorityComboBoxItem), new TypeConverterAttribute(typeof(ComboItemConverter)));
-            TypeDescriptor.AddAttributes(typeof(DirectionComboBoxItem), new TypeConverterAttribute(typeof(ComboItemConverter)));
+            // Mono raises no CellParsing and starts a combo editor on no item: the items' converter
+            // parses the edited text, and the editor starts on the cell's item.
             grid.EditingControlShowing += (sender, e) => { if (e.Control is ComboBox) ((ComboBox)e.Control).SelectedItem = grid.CurrentCell.Value; };
         }
 

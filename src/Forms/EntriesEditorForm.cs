@@ -285,9 +285,7 @@ namespace TeachMe.Application.Forms
             this.grid.Name = "grid";
             this.grid.Visible = _dictionary != null;
             this.grid.DataError += OnGridDataError;
-            // As in the dictionaries manager: under Mono the edited text is parsed by the converter
-            // and the editor starts on the cell's item.
-            TypeDescriptor.AddAttributes(typeof(PriorityComboBoxItem), new TypeConverterAttribute(typeof(DictionariesManagerForm.ComboItemConverter)));
+            // As in the dictionaries manager: under Mono the editor starts on the cell's item.
             this.grid.EditingControlShowing += (sender, e) => { if (e.Control is ComboBox) ((ComboBox)e.Control).SelectedItem = grid.CurrentCell.Value; };
             // 
             // panelDown
