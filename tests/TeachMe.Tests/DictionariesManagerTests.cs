@@ -103,11 +103,5 @@ namespace TeachMe.Tests
         {
             return Utilities.GetControls<ToolStrip>(form).Single().Items[name];
         }
-
-        private static void Click(Form form, string name)
-        {
-            Utilities.GetControls<Button>(form).Single(x => x.Name == name).PerformClick();
-            System.Windows.Forms.Application.DoEvents();
-        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using TeachMe.Application;
@@ -27,6 +28,15 @@ namespace TeachMe.Tests
         {
             _root.Dispose();
             Directory.Delete(_dir, true);
+        }
+
+        /// <summary>
+        /// Clicks the form's button of that name and lets the form handle it.
+        /// </summary>
+        protected static void Click(Form form, string name)
+        {
+            Utilities.GetControls<Button>(form).Single(x => x.Name == name).PerformClick();
+            System.Windows.Forms.Application.DoEvents();
         }
 
         /// <summary>

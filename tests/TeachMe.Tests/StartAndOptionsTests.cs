@@ -76,11 +76,5 @@ namespace TeachMe.Tests
 
             Assert.Equal("Default", _root.CurrentTheme.Name);
         }
-
-        private static void Click(Form form, string name)
-        {
-            Utilities.GetControls<Button>(form).Single(x => x.Name == name).PerformClick();
-            System.Windows.Forms.Application.DoEvents();
-        }
     }
 }
