@@ -125,12 +125,12 @@ namespace TeachMe.Application
         }
 
         /// <summary>
-        /// Counterpart of the opening handler. The mouse hook is switched off whether the menu was
-        /// used or dismissed.
+        /// Counterpart of the opening handler. The mouse hook is switched back on whether the menu
+        /// was used or dismissed.
         /// </summary>
         private void OnContextMenuClosed(object sender, ToolStripDropDownClosedEventArgs e)
         {
-            MouseHook.Instance.Enabled = false;
+            MouseHook.Instance.Enabled = true;
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace TeachMe.Application
         /// </summary>
         private void OnContextMenuOpening(object sender, CancelEventArgs e)
         {
-            // The mouse hook is disabled on opening as well as on closing.
+            // The mouse hook is off while the menu is open; closing turns it back on.
             MouseHook.Instance.Enabled = false;
 
             var contextMenu = sender as ContextMenuStrip;

@@ -17,6 +17,7 @@ namespace TeachMe.Application
         private readonly List<EntryDescriptor> _entries;
         private readonly Root _root;
         private DrawContextBuilder _drawContextBuilder;
+        private Graphics _graphics;
         private Timer _hintTimer;
         private Point _initialMovingFormLocation;
         private bool _isMoving;
@@ -65,6 +66,11 @@ namespace TeachMe.Application
             public Graphics CreateGraphics()
             {
                 return _form.CreateGraphics();
+            }
+
+            public void Close()
+            {
+                _form.Close();
             }
 
             public Size Size
@@ -208,6 +214,8 @@ namespace TeachMe.Application
         protected override void Disposing()
         {
             _mouseManager.Dispose();
+            _hintTimer.Dispose();
+            _entriesFormWrapper.Close();
         }
 
         private void OnEntryMouseWheel(object sender, EntryEventArgs e)
@@ -797,7 +805,11 @@ namespace TeachMe.Application
         /// </summary>
         public void SetTheme(Themes.Theme theme)
         {
-            _drawContextBuilder = new DrawContextBuilder(theme, _entriesFormWrapper.CreateGraphics());
+            // The contexts of the old builder are all replaced below, so its Graphics goes.
+            if (_graphics != null)
+                _graphics.Dispose();
+            _graphics = _entriesFormWrapper.CreateGraphics();
+            _drawContextBuilder = new DrawContextBuilder(theme, _graphics);
             UpdateMagnification();
             foreach (var entryDescriptor in _entries)
                 entryDescriptor.DrawingContext = _drawContextBuilder.CreateEntryDrawingContext(entryDescriptor);            

@@ -52,10 +52,10 @@ namespace TeachMe.Application
 						}
 					}
 				}
-				catch (WebException e)
+				catch (Exception e)
 				{
-					// Only WebException is caught; a deserialization failure or any other
-					// exception escapes the worker thread.
+					// A failed request, a dropped connection or a body that is no version all
+					// leave the result null.
 					Logging.Error(typeof(OnlineVersion), e, "Could check new version availability.");
 				}
 			}

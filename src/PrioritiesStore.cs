@@ -76,16 +76,16 @@ namespace TeachMe.Application
                 try
                 {
                     xmlEditor = XmlEditor.Load(file);
+                    // A missing or malformed dictionaryId, or two files with the same id, skips
+                    // the file like a load error.
+                    Priorities.Add(new Guid(xmlEditor.GetAttributeValue("dictionaryId")), file);
                 }
-                catch (XmlEditorException x)
+                catch (Exception x)
                 {
                     Logging.Error(GetType(), x, "Priorities could not be loaded.");
                     b = true;
                     continue;
                 }
-                // Not inside the try: a missing or malformed dictionaryId, or two files with the
-                // same id, throws and ends the scan.
-                Priorities.Add(new Guid(xmlEditor.GetAttributeValue("dictionaryId")), file);
             }
             if (b)
             {

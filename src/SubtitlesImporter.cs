@@ -159,7 +159,7 @@ namespace TeachMe.Application{
 
         /// <summary>
         /// Rejects empty text, text of two characters or fewer, a last word under two characters,
-        /// and a final word ending in "mr", "ms" or "mrs" before a period.
+        /// and a final word "mr", "ms" or "mrs" before a period.
         /// </summary>
         private static bool IsSentence(string sentence)
         {
@@ -186,7 +186,7 @@ namespace TeachMe.Application{
 
                 foreach (string abbreviation in abbreviations)
                 {
-                    if (word.EndsWith(abbreviation))
+                    if (word == abbreviation)
                     {
                         return false;
                     }

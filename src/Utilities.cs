@@ -122,7 +122,8 @@ namespace TeachMe.Application
                     {
                         byte[] buffer = new byte[ReadBufferSize];
 
-                        // create the file
+                        // create the file, and its folder when the archive lists none for it
+                        Directory.CreateDirectory(Path.GetDirectoryName(GetEntryPath(outputDirectory, entry.Name)));
                         using (FileStream file = File.Create(GetEntryPath(outputDirectory, entry.Name)))
                         {
                             // write out file
@@ -349,8 +350,6 @@ namespace TeachMe.Application
             // SharpDevelop was not able to compile Resources.<name>
             // with parameters. We have to get the text resource manually.
             System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
-            // Opens a second stream that is never read or disposed.
-            Stream resource = assembly.GetManifestResourceStream(name);
             using (Stream res = assembly.GetManifestResourceStream(name))
             {
                 // Missing resource yields String.Empty, not null.

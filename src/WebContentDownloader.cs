@@ -45,7 +45,7 @@ namespace TeachMe.Application
                                                                   Environment.OSVersion.VersionString,
                                                                   Environment.OSVersion.Platform,
                                                                   data.Root.UserSettings.Language.Value));
-                // A WebException aborts the remaining jobs and is only logged; the callback still
+                // Any failure aborts the remaining jobs and is only logged; the callback still
                 // runs, and unfinished jobs keep a null Result.
                 try
                 {
@@ -75,13 +75,12 @@ namespace TeachMe.Application
                         }
                     }
                 }
-                catch(WebException exception)
+                catch(Exception exception)
                 {
                     Logging.Error(typeof (OnlineVersion), exception, "Could check new version availability.");
                 }
             }
-            // Exit is reached after both success and a WebException, which lets the busy form
-            // close; other exceptions escape the thread and skip it.
+            // Exit is reached after both success and a failure, which lets the busy form close.
             data.Exit();
         }
 

@@ -44,10 +44,11 @@ namespace TeachMe.Application
                 left += SysMath.Abs(_screenLeft);
             }
 
+            // The right and bottom corners are the window's last pixels, one short of its size.
             _data.Add(WindowEdge.TopLeft, GetScreen(new Point(left, top)));
-            _data.Add(WindowEdge.TopRight, GetScreen(new Point(left + size.Width, top)));
-            _data.Add(WindowEdge.BottomLeft, GetScreen(new Point(left, top + size.Height)));
-            _data.Add(WindowEdge.BottomRight, GetScreen(new Point(left + size.Width, top + size.Height)));
+            _data.Add(WindowEdge.TopRight, GetScreen(new Point(left + size.Width - 1, top)));
+            _data.Add(WindowEdge.BottomLeft, GetScreen(new Point(left, top + size.Height - 1)));
+            _data.Add(WindowEdge.BottomRight, GetScreen(new Point(left + size.Width - 1, top + size.Height - 1)));
         }
 
         public bool IsVisible(WindowEdge edge)

@@ -73,11 +73,13 @@ namespace TeachMe.Application.Configuration {
 
 
 		/// <summary>
-		/// For instances made by the parameterless constructor; each call adds handlers again, so
-		/// call it once per parent.
+		/// For instances made by the parameterless constructor; the handlers are added once per
+		/// parent.
 		/// </summary>
 		public void SetParent(Checkable parent)
 		{
+			if (_parent == parent)
+				return;
 			_parent = parent;
 			Register();
 		} // SetParent

@@ -37,6 +37,10 @@ namespace TeachMe.Application.Forms
         private TextBox _focusedEditor;
         private readonly TreeModel _modelTranslations;
         private bool _translating;
+        /// <summary>
+        /// The latest lookup; results of any other lookup are dropped when they arrive.
+        /// </summary>
+        private TranslateThreadContext _translateContext;
 
         public AdvancedEntryEditorForm(Root root, List<EditedEntryDescriptor> entries, Data.Dictionary defaultSelection)
         {
@@ -111,8 +115,9 @@ namespace TeachMe.Application.Forms
             cbPriority.Priority = current.Priority;
 
             // Suggestions for the previous entry are dropped before the new word is shown or
-            // translated.
+            // translated, and so are those of a lookup still running.
             _modelTranslations.Nodes.Clear();
+            _translateContext = null;
 
             if (cbTranslateAutomatically.Checked && CanTranslate())
             {
@@ -248,6 +253,7 @@ namespace TeachMe.Application.Forms
                 To = Dictionary.Entries.To,
                 TranslationProvider = (ITranslationProvider) tcbTranslators.SelectedItem
             };
+            _translateContext = context;
 
             var thread = new Thread(TranslateThreadWorker)
             {
@@ -275,8 +281,13 @@ namespace TeachMe.Application.Forms
             return from;
         }
 
-        private void AddTranslations(Dictionary<string, string[]> translations)
+        private void AddTranslations(TranslateThreadContext context, Dictionary<string, string[]> translations)
         {
+            if (context != _translateContext)
+            {
+                return;
+            }
+
             _modelTranslations.Nodes.Clear();
 
             try
@@ -358,11 +369,16 @@ namespace TeachMe.Application.Forms
                 }
 
                 var translations = context.TranslationProvider.Translate(context.Word, context.From, context.To);
-                SafeAddTranslations(translations);
+                SafeAddTranslations(context, translations);
+            }
+            catch (Exception ex)
+            {
+                // A failed lookup only leaves the suggestions empty.
+                Logging.Error(GetType(), ex, "Translation failed.");
             }
             finally
             {
-                // Runs even if the provider throws, so the Translate button is enabled again
+                // Runs also when the provider throws, so the Translate button is enabled again
                 // afterwards.
                 lock (_translatingLock)
                 {
@@ -373,15 +389,15 @@ namespace TeachMe.Application.Forms
             }
         }
 
-        private void SafeAddTranslations(Dictionary<string, string[]> translations)
+        private void SafeAddTranslations(TranslateThreadContext context, Dictionary<string, string[]> translations)
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new AddTranslationsDelegate(AddTranslations), translations);
+                BeginInvoke(new AddTranslationsDelegate(AddTranslations), context, translations);
             }
             else
             {
-                AddTranslations(translations);
+                AddTranslations(context, translations);
             }
         }
 
@@ -965,7 +981,7 @@ namespace TeachMe.Application.Forms
 
         public bool SkipSavingOnExit { get; set; }
 
-        private delegate void AddTranslationsDelegate(Dictionary<string, string[]> translations);
+        private delegate void AddTranslationsDelegate(TranslateThreadContext context, Dictionary<string, string[]> translations);
 
         private delegate void UpdateTranslationsToolbarDelegate();
 

@@ -51,7 +51,7 @@ namespace TeachMe.Application.InlineTests
     {
       StringBuilder sb=new StringBuilder();
       sb.Append(string.Format("Result value '{0}' is expected for parameters ", attribute.Result));
-      for (int i = 0; i < attribute.Parameters.Length; i++)
+      for (int i = 0; attribute.Parameters != null && i < attribute.Parameters.Length; i++)
       {
         // A null parameter, or one whose text is empty, prints as '(empty)'.
         if (attribute.Parameters[i] == null || string.IsNullOrEmpty(attribute.Parameters[i].ToString()))

@@ -65,9 +65,9 @@ namespace TeachMe.Application.Translators
             Dictionary<string, string[]> result = new Dictionary<string, string[]>();
 
             //Prepare URL
-            String url = String.Format(Mask, word, from, to);
-            // {0} is the word, {1}/{2} the languages; the word is inserted as is, without URL
-            // encoding.
+            String url = String.Format(Mask, Uri.EscapeDataString(word), from, to);
+            // {0} is the word, {1}/{2} the languages; the word is URL encoded, so characters such
+            // as '&' or '#' stay part of it.
             Logging.Debug(GetType(), "Translating '{0}' from '{1}' to '{2}' with: {3}", word, from, to, url);
 
             try
@@ -118,8 +118,8 @@ namespace TeachMe.Application.Translators
                         Add(child, meaningBuilder);
                     }
 
-                    // Text after the last br is never flushed, so only br-terminated segments
-                    // reach the list.
+                    // Text after the last br is the last segment.
+                    list.AddRange(meaningBuilder.ToString().Split(new[] {','}, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).Where(x => !list.Contains(x)));
                     result.Add(key, list.ToArray());
                 }
             }

@@ -93,7 +93,7 @@ def translation_page(path, query):
                 break
     body = "<p>Nothing found for &quot;%s&quot;.</p>" % html.escape(word)
     if meanings is not None:
-        groups = "".join("%s<br/>\n" % html.escape(g.strip(), quote=False) for g in meanings.split(";"))
+        groups = "<br/>\n".join(html.escape(g.strip(), quote=False) for g in meanings.split(";"))
         body = ('<div id="results">\n<div class="hgroup"><h3>%s</h3></div>\n'
                 '<div id="fastTrans"><div id="fastMeanings">\n%s</div></div>\n</div>'
                 % (html.escape(word, quote=False), groups))

@@ -191,16 +191,20 @@ namespace TeachMe.Tests
         public void SubtitlesImporterTakesWordsWithTheirFirstSentence()
         {
             var srt = In("movie.srt");
-            File.WriteAllText(srt, "1\n00:00:01,000 --> 00:00:02,000\nHello there, my friend.\n\n2\n00:00:03,000 --> 00:00:04,500\n<i>The friend is here!</i>\n");
+            File.WriteAllText(srt, "1\n00:00:01,000 --> 00:00:02,000\nHello there, my friend.\n\n2\n00:00:03,000 --> 00:00:04,500\n<i>The friend is here!</i>\n\n" +
+                                   "3\n00:00:05,000 --> 00:00:06,000\nHe sells items. Mr. Brown buys.\n");
             var importer = new SubtitlesImporter(new Worker(), new SrtImportContext
             {
                 Files = new[] { srt }, CodeEncoding = "utf-8", ImportWordDelegate = (context, word) => word.Length > 2 && word != "there"
             });
             importer.Perform();
 
-            Assert.Equal(new[] { "friend", "hello", "here", "the" }, importer.Result.Keys.OrderBy(x => x));
+            Assert.Equal(new[] { "brown", "buys", "friend", "hello", "here", "items", "sells", "the" }, importer.Result.Keys.OrderBy(x => x));
             Assert.Equal("Hello there, my friend.", importer.Result["friend"].Text);
             Assert.Equal("The friend is here!", importer.Result["here"].Text);
+            // A word that only ends like "Mr." closes its sentence; "Mr." itself does not.
+            Assert.Equal("He sells items.", importer.Result["items"].Text);
+            Assert.Equal("Mr. Brown buys.", importer.Result["brown"].Text);
         }
 
         [Fact]
@@ -215,6 +219,19 @@ namespace TeachMe.Tests
                 .Select(e => e.RenderedMessage).Where(m => m.StartsWith("Test ")).ToList();
             Assert.True(cases > 0);
             Assert.Equal(Enumerable.Repeat("Test passed.", cases), outcomes);
+
+            // A case may set only the result, for a method without parameters.
+            Runner.Test(typeof(ParameterlessCase));
+            Assert.Equal("Test passed.", appender.GetEvents().Last(e => e.LoggerName == typeof(Runner).FullName).RenderedMessage);
+        }
+
+        public static class ParameterlessCase
+        {
+            [Test(Result = 1)]
+            public static int One()
+            {
+                return 1;
+            }
         }
     }
 }

@@ -178,7 +178,49 @@ namespace TeachMe.Tests
             meanings[0].Checked = false;
             Assert.Equal("kůň", to.Text);
 
+            // A translator that fails leaves the suggestions and the form as they were, and no
+            // error escapes its thread.
+            var escaped = new List<object>();
+            UnhandledExceptionEventHandler record = (sender, e) => escaped.Add(e.ExceptionObject);
+            AppDomain.CurrentDomain.UnhandledException += record;
+            var translate = Find<ToolStrip>(form, "tsTranslations").Items["tsbTranslate"];
+            var translators = (ToolStripComboBox) Find<ToolStrip>(form, "tsTranslations").Items["tcbTranslators"];
+            var seznam = translators.SelectedItem;
+            translators.SelectedIndex = translators.Items.Add(new FailingTranslator());
+            Pump(() => translate.Enabled, 5000);
+            translate.PerformClick();
+            Pump(() => false, 500);
+            Pump(() => translate.Enabled, 5000);
+            AppDomain.CurrentDomain.UnhandledException -= record;
+            Assert.Empty(escaped);
+            Assert.Equal(3, word.Nodes.Count);
+
+            // Suggestions for a word the user has left behind do not fill in the next entry.
+            translators.SelectedItem = seznam;
+            translate.PerformClick();
+            Find<ToolStrip>(form, "tsMain").Items["tsbNew"].PerformClick();
+            Pump(() => tree.Nodes.Count > 0, 2000);
+            Assert.Empty(tree.Nodes);
+
             form.Close();
+        }
+
+        private class FailingTranslator : TeachMe.Application.Translators.ITranslationProvider
+        {
+            public Dictionary<string, string[]> Translate(string word, string from, string to)
+            {
+                throw new WebException("The connection dropped.");
+            }
+
+            public List<Item<string, string>> Directions
+            {
+                get { return null; }
+            }
+
+            public string Caption
+            {
+                get { return "Failing"; }
+            }
         }
     }
 }

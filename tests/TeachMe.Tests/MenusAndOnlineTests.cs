@@ -11,6 +11,7 @@ using TeachMe.Application;
 using TeachMe.Application.Configuration;
 using TeachMe.Application.Data;
 using TeachMe.Application.Forms;
+using TeachMe.Application.Win32;
 using Xunit;
 
 namespace TeachMe.Tests
@@ -82,6 +83,8 @@ namespace TeachMe.Tests
             _root.ContextMenusManager.SetCurrentEntryDescriptor(new EntryDescriptor(new NewEntryDescriptorData(animals, dog, RealEntryTextDirection.FromTo)));
             Click(ContextMenuType.Entry, ContextMenuActionType.RemoveEntry);
             Assert.Equal(2, _root.DisplayManager.EntriesCount);
+            // The mouse hook is off while a menu is open and on again once it has closed.
+            Assert.True(MouseHook.Instance.Enabled);
             Assert.Equal(new[] { "cat" }, new Dictionary(animals.UserData, new PrioritiesStore(new PathsProvider().Priorities)).Entries.Items.Values.Select(x => x.From));
 
             _root.ContextMenusManager.SetCurrentEntryDescriptor(new EntryDescriptor(new NewEntryDescriptorData(food, food.Entries.Items.Values.Single(), RealEntryTextDirection.FromTo)));
