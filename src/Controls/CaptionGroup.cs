@@ -34,10 +34,12 @@ namespace TeachMe.Application.Controls {
 		public Color To { get; set; } // To
 
 		/// <summary>
-		/// Write-only; each set allocates a new brush without disposing the old one.
+		/// Write-only; each set replaces the brush and disposes the old one.
 		/// </summary>
 		public Color Text {
 			set {
+				if (_text != null)
+					_text.Dispose();
 				_text = new SolidBrush(value);
 			} // set
 		} // Text
@@ -46,13 +48,22 @@ namespace TeachMe.Application.Controls {
 		{
 			var textSize = e.Graphics.MeasureString(Caption, Font);
 			Rectangle rect = new Rectangle(StripeIndent, StripeIndent, Width - 2 * StripeIndent, StripeHeight);
-			Brush sb = new LinearGradientBrush(rect, From, To, LinearGradientMode.Vertical);
-			e.Graphics.FillRectangle(sb, StripeIndent, StripeIndent, Width - 2 * StripeIndent, StripeHeight);
+			// A panel too narrow for the stripe gets none.
+			if (rect.Width > 0)
+				using (Brush sb = new LinearGradientBrush(rect, From, To, LinearGradientMode.Vertical))
+					e.Graphics.FillRectangle(sb, StripeIndent, StripeIndent, Width - 2 * StripeIndent, StripeHeight);
 			// Caption is centered vertically in the 20-pixel stripe: 4 + 10 - half the text
 			// height.
 			e.Graphics.DrawString(Caption, Font, _text, TextIndent, StripeIndent + StripeHeight / 2 - (int)textSize.Height / 2);
 			base.OnPaint(e);
 		} // OnPaint
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				_text.Dispose();
+			base.Dispose(disposing);
+		} // Dispose
 
 		#endregion
 

@@ -36,6 +36,13 @@ namespace TeachMe.Application.Controls
 
         protected abstract bool InternalIsValid();
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _errorProvider != null)
+                _errorProvider.Dispose();
+            base.Dispose(disposing);
+        }
+
         protected override void OnTextChanged(EventArgs e)
         {
             UpdateErrorProvider(!IsValid());

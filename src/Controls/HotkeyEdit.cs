@@ -161,7 +161,7 @@ namespace TeachMe.Application.Controls
 		{
 			// Tab goes straight to the base so focus can still leave the field, and the stored
 			// modifiers stay as they were.
-			if ((keyData & Keys.Tab) == Keys.Tab)
+			if ((keyData & Keys.KeyCode) == Keys.Tab)
 			{
 				return base.ProcessCmdKey(ref msg, keyData);
 			}
@@ -169,7 +169,7 @@ namespace TeachMe.Application.Controls
             _modifiers = Keys.None;
             foreach (var m in AllowedModifiers)
             {
-                if ((keyData & m.Key) == m.Key)
+                if ((keyData & Keys.Modifiers & m.Key) == m.Key)
                 {
                     _modifiers |= m.Key;
                 }
@@ -191,8 +191,7 @@ namespace TeachMe.Application.Controls
         /// </summary>
         protected override void OnKeyUp(KeyEventArgs e)
         {
-            if ((e.KeyCode & Keys.LWin) == Keys.LWin ||
-                (e.KeyCode & Keys.RWin) == Keys.RWin)
+            if (e.KeyCode == Keys.LWin || e.KeyCode == Keys.RWin)
             {
                 _winIsDown = false;
             }
@@ -204,8 +203,7 @@ namespace TeachMe.Application.Controls
 		/// </summary>
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
-            if ((e.KeyCode & Keys.LWin) == Keys.LWin ||
-                (e.KeyCode & Keys.RWin) == Keys.RWin)
+            if (e.KeyCode == Keys.LWin || e.KeyCode == Keys.RWin)
             {
                 _winIsDown = true;
             }

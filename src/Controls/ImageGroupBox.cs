@@ -34,8 +34,8 @@ namespace TeachMe.Application.Controls
             e.Graphics.DrawString(Caption, Font, SystemBrushes.ControlText, TextLeft, LineTop - (int)textSize.Height / 2);
 
             // The line starts after the caption's measured width, plus a 4-pixel gap from
-            // LineLeft.
-            DrawTopLine(e.Graphics, TextLeft + (int)textSize.Width, Width - 8);
+            // LineLeft, and ends as far from the right edge.
+            DrawTopLine(e.Graphics, TextLeft + (int)textSize.Width, Width - 8 - TextLeft - (int)textSize.Width);
 
             if (Image != null)
             {

@@ -180,26 +180,30 @@ namespace TeachMe.Application.Controls
             const int left = 10;
 
             // The box is inset 4 pixels on every side.
-            graphics.FillRoundRectangle(new SolidBrush(_contentColor), 4, 4, itemsWidth, Height - 8, _radius);
-            graphics.DrawRoundRectangle(new Pen(_penColor, _penWidth), 4, 4, itemsWidth, Height - 8, _radius);
+            using (var brush = new SolidBrush(_contentColor))
+                graphics.FillRoundRectangle(brush, 4, 4, itemsWidth, Height - 8, _radius);
+            using (var pen = new Pen(_penColor, _penWidth))
+                graphics.DrawRoundRectangle(pen, 4, 4, itemsWidth, Height - 8, _radius);
 
             int x = left;
             for (int i = 0; i < _items.Count; i++)
             {
                 int top = (Height/2) - (lastHeight/2) - 2;
-                if (_items[i].Pressed)
-                    e.Graphics.DrawString(_items[i].Text, _pressedFont, new SolidBrush(TextColor), x, top);
-                else
-                    e.Graphics.DrawString(_items[i].Text, _normalFont, new SolidBrush(TextColor), x, top);
+                using (var brush = new SolidBrush(TextColor))
+                    if (_items[i].Pressed)
+                        e.Graphics.DrawString(_items[i].Text, _pressedFont, brush, x, top);
+                    else
+                        e.Graphics.DrawString(_items[i].Text, _normalFont, brush, x, top);
 
                 // Advances by the step's text width plus 25; the chevron is drawn 10 to 20 pixels
                 // back inside that gap.
                 x += CalculateWidth(i);
                 if (i + 1 < _items.Count)
                 {
-                    e.Graphics.DrawLines(new Pen(_penColor, _penWidth), new[] {
-                        new Point(x - 20, 4), new Point(x - 10, Height/2), new Point(x - 20, Height - 4)
-                    });
+                    using (var pen = new Pen(_penColor, _penWidth))
+                        e.Graphics.DrawLines(pen, new[] {
+                            new Point(x - 20, 4), new Point(x - 10, Height/2), new Point(x - 20, Height - 4)
+                        });
                 }
             }
         }

@@ -34,7 +34,9 @@ namespace TeachMe.Application.Controls
         {
             // Prefers Lucida Sans Unicode when installed and falls back to the generic sans-serif
             // family otherwise.
-            var fontFamily = new InstalledFontCollection().Families.FirstOrDefault(x => string.Compare(x.Name, "Lucida Sans Unicode") == 0) ??
+            FontFamily fontFamily;
+            using (var fonts = new InstalledFontCollection())
+                fontFamily = fonts.Families.FirstOrDefault(x => string.Compare(x.Name, "Lucida Sans Unicode") == 0) ??
                              FontFamily.GenericSansSerif;
             _font = ObjectFactoryWrappers.CreateFont(fontFamily, 18, FontStyle.Regular);
             _pen = new Pen(Brushes.Black) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dot };
@@ -52,7 +54,8 @@ namespace TeachMe.Application.Controls
 
         protected override void OnPaintBackground(PaintEventArgs e)
         {
-            e.Graphics.FillRectangle(new SolidBrush(BackColor), e.ClipRectangle);
+            using (var brush = new SolidBrush(BackColor))
+                e.Graphics.FillRectangle(brush, e.ClipRectangle);
 
             // GetSize returns columns then rows, so here "rows" holds the column count and
             // "columns" the row count; the loops below depend on that swap.
@@ -195,6 +198,7 @@ namespace TeachMe.Application.Controls
 
         protected override void OnMouseMove(MouseEventArgs e)
         {
+            base.OnMouseMove(e);
             if (_sectors == null)
                 return;
 
@@ -208,6 +212,16 @@ namespace TeachMe.Application.Controls
             }
 
             Invalidate();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _font.Dispose();
+                _pen.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         protected override void OnMouseLeave(EventArgs e)

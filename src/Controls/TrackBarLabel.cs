@@ -32,8 +32,9 @@ namespace TeachMe.Application.Controls
             get { return _trackBar; }
             set
             {
-                // Assigning a new bar does not unsubscribe the old one, so a replaced bar still
-                // updates this label.
+                // A replaced bar no longer updates this label.
+                if (_trackBar != null)
+                    _trackBar.ValueChanged -= OnTrackBarValueChanged;
                 _trackBar = value;
                 if (_trackBar != null)
                 {

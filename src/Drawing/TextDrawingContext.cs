@@ -37,15 +37,16 @@ namespace TeachMe.Application.Drawing {
                 // "aaa" is found once.
                 start += candidate.IndexOf(highlightLower) + hightlightLength;
             }
-            var stringFormat = new StringFormat();
-            stringFormat.SetMeasurableCharacterRanges(charRanges.ToArray());
-
             // Finds the on-screen regions of each match inside the wrapped layout so they can be
-            // filled underneath the text.
-            var regions = graphics.MeasureCharacterRanges(this.Text, this.Font, this.Rectangle, stringFormat);
-            foreach (var region in regions) {
-                graphics.FillRegion(this.HighlightBrush, region);
-
+            // filled underneath the text; GDI+ measures at most 32 ranges at a time.
+            using (var stringFormat = new StringFormat()) {
+                for (var i = 0; i < charRanges.Count; i += 32) {
+                    stringFormat.SetMeasurableCharacterRanges(charRanges.GetRange(i, Math.Min(32, charRanges.Count - i)).ToArray());
+                    foreach (var region in graphics.MeasureCharacterRanges(this.Text, this.Font, this.Rectangle, stringFormat)) {
+                        graphics.FillRegion(this.HighlightBrush, region);
+                        region.Dispose();
+                    }
+                }
             }
             // The text is drawn after the fills so the fills do not cover it.
             graphics.DrawString(this.Text, this.Font, this.Brush, this.Rectangle);

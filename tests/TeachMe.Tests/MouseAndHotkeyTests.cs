@@ -64,6 +64,26 @@ namespace TeachMe.Tests
             var hotkey = new Hotkey();
             hotkey.Set(Keys.Control | Keys.Shift, Keys.F5);
             Assert.Equal("Control, Shift, F5", hotkey.XmlValue);
+
+            // The hotkey field takes a key with the modifiers held at that moment; key codes that
+            // share bits with Tab or the Windows keys are plain keys.
+            var edit = new PressedHotkeyEdit();
+            edit.Press(Keys.Control | Keys.B);
+            Assert.Equal("Control + B", edit.Text);
+            edit.Press(Keys.Y);
+            Assert.Equal("Control + B", edit.Text);
+            edit.Press(Keys.Control | Keys.F12);
+            Assert.Equal("Control + F12", edit.Text);
+        }
+
+        private class PressedHotkeyEdit : TeachMe.Application.Controls.HotkeyEdit
+        {
+            public void Press(Keys keyData)
+            {
+                var message = new Message();
+                ProcessCmdKey(ref message, keyData);
+                OnKeyDown(new KeyEventArgs(keyData));
+            }
         }
 
         [Fact]

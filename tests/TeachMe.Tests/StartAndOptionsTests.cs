@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -35,6 +36,12 @@ namespace TeachMe.Tests
             }
 
             Assert.Equal(3, _root.DisplayManager.EntriesCount);
+
+            // A window that fills the working area to its edges is wholly on screen.
+            var locations = new WindowLocations();
+            var area = Screen.PrimaryScreen.WorkingArea;
+            locations.Populate(area.Left, area.Top, area.Size);
+            Assert.True(locations.IsFullyVisible());
         }
 
         [Fact]
@@ -62,6 +69,13 @@ namespace TeachMe.Tests
             Assert.Equal(Interval.Weekly, _root.UserSettings.NewVersionCheckInterval.Value);
             Assert.Equal(defaultExcludes, _root.ImportExcludes.Words.Value);
             Assert.False(_root.UserSettings.IsCheckedOut());
+
+            // A caption group too narrow for its stripe still paints its caption.
+            var group = new CaptionGroup { Caption = "Colours", Width = 8, Height = 30 };
+            using (var bitmap = new Bitmap(8, 30))
+            {
+                group.DrawToBitmap(bitmap, new Rectangle(0, 0, 8, 30));
+            }
         }
 
         [Fact]

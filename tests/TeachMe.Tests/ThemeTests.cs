@@ -1,10 +1,12 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using TeachMe.Application;
 using TeachMe.Application.Data;
 using TeachMe.Application.Drawing;
 using TeachMe.Application.Themes;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
 namespace TeachMe.Tests
@@ -36,6 +38,17 @@ namespace TeachMe.Tests
             Assert.Equal(FontStyle.Bold, theme.GetText(EntryTextType.From).Font.Style);
             Assert.Equal(ProgressAlign.Bottom, theme.Progress.Align);
             Assert.Equal(new Size(300, 150), theme.Background.Image.Size);
+
+            // A theme archive may hold files in a folder that it lists no entry for.
+            var archive = new MemoryStream();
+            using (var zip = new ZipOutputStream(archive) { IsStreamOwner = false })
+            {
+                zip.PutNextEntry(new ZipEntry("fonts/readme.txt"));
+                zip.WriteByte((byte)'x');
+            }
+            archive.Position = 0;
+            var content = Utilities.Unzip(new TemporaryContentManager().CreateTempDirectory(), archive);
+            Assert.Equal("x", File.ReadAllText(Path.Combine(content, "fonts", "readme.txt")));
         }
 
         [Theory]
@@ -73,6 +86,16 @@ namespace TeachMe.Tests
                 Assert.InRange(last.Width, 1, workingArea.Width + 1);
                 Assert.Equal("apple", context.TextDrawingContexts[EntryTextType.Example].HighlightText);
                 Assert.True(context.Size.Height > theme.Background.Image.Height);
+
+                // Every match is highlighted, however many there are.
+                var highlighted = context.TextDrawingContexts[EntryTextType.Example];
+                highlighted.Text = string.Join(" ", Enumerable.Repeat("apple", 40));
+                using (var bitmap = new Bitmap(context.Size.Width, context.Size.Height))
+                using (var graphics = Graphics.FromImage(bitmap))
+                {
+                    highlighted.Draw(graphics, true);
+                    Assert.Equal(((SolidBrush)highlighted.HighlightBrush).Color.ToArgb(), bitmap.GetPixel(highlighted.Rectangle.Left + 1, highlighted.Rectangle.Top + 2).ToArgb());
+                }
             }
             // Stretch grows the background by exactly what the texts overflow the working area.
             var grown = Math.Max(0, last.Bottom - workingArea.Bottom);
