@@ -597,10 +597,8 @@ namespace TeachMe.Application.Forms
         private void OnCellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
             // Double-clicking a read-only cell opens the entries editor, since editable cells take
-            // the click themselves. A negative RowIndex is the header row, a negative ColumnIndex
-            // the row header.
+            // the click themselves. A negative RowIndex is the header row.
             if (GetSelectionSize() == 1 
-                && e.ColumnIndex >= 0
                 && IsCellReadOnly(e.ColumnIndex) 
                 && e.RowIndex >= 0)
             {

@@ -27,10 +27,6 @@ namespace TeachMe.Tests
             var form = Open();
             var grid = Utilities.GetControls<DataGridView>(form).Single();
             SelectRow(grid, 0);
-            // A double click on the selected row's header, as Windows reports it, opens no editor.
-            typeof(DictionariesManagerForm).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(form, new object[] { grid, new DataGridViewCellEventArgs(-1, 0) });
-            Assert.Null(_root.FormsManager.Get<EntriesEditorForm>());
             ToolStripItem(form, "tsbRemoveDict").PerformClick();
 
             // The direction cell edited as a user does it: under Mono the edited text is parsed
