@@ -72,10 +72,9 @@ namespace TeachMe.Application
             var b = false;
             foreach (var file in files)
             {
-                XmlEditor xmlEditor;
                 try
                 {
-                    xmlEditor = XmlEditor.Load(file);
+                    var xmlEditor = XmlEditor.Load(file);
                     // A missing or malformed dictionaryId, or two files with the same id, skips
                     // the file like a load error.
                     Priorities.Add(new Guid(xmlEditor.GetAttributeValue("dictionaryId")), file);
@@ -84,7 +83,6 @@ namespace TeachMe.Application
                 {
                     Logging.Error(GetType(), x, "Priorities could not be loaded.");
                     b = true;
-                    continue;
                 }
             }
             if (b)
