@@ -209,8 +209,8 @@ namespace TeachMe.Application
                             break;
                         case ContextMenuActionType.ManageDictionaries:
                             // Forms that can only exist once stay reachable while any form is open
-                            // only if that open form is their own one, presumably so FormsManager
-                            // can bring it forward. Otherwise a second modal-style window would be
+                            // only if that open form is their own one, so FormsManager brings it
+                            // forward. Otherwise a second modal-style window would be
                             // opened on top of another one.
                             item.Enabled = _root.FormsManager.Count == 0 ||
                                            _root.FormsManager.Get<Forms.DictionariesManagerForm>() != null;
@@ -456,10 +456,10 @@ namespace TeachMe.Application
                 // from them.
                 if (_root.Suspended)
                 {
-                    var comp = new ToolStripMenuItem(Properties.Resources.MenuItemResume);
-                    comp.Click += (e, m) => _root.Resume();
+                    var resumeItem = new ToolStripMenuItem(Properties.Resources.MenuItemResume);
+                    resumeItem.Click += (e, m) => _root.Resume();
 
-                    menuItem.DropDownItems.Add(comp);
+                    menuItem.DropDownItems.Add(resumeItem);
                     menuItem.DropDownItems.Add(new ToolStripSeparator());
                 }
 

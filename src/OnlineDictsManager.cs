@@ -33,7 +33,7 @@ namespace TeachMe.Application
     {
         private readonly Root _root;
         private readonly PseudoModalForm _parentForm;
-        private readonly FolderBrowserDialog _dlgThemesFolder;
+        private readonly FolderBrowserDialog _dlgOnlineDictsFolder;
         private readonly SaveFileDialog _dlgSaveOnlineDict;
 
         public event EventHandler<InputOutputEventArgs<string, bool>> IsDictionaryLoaded = null;
@@ -47,7 +47,7 @@ namespace TeachMe.Application
             _root = root;
             _parentForm = parentForm;
 
-            _dlgThemesFolder = new FolderBrowserDialog
+            _dlgOnlineDictsFolder = new FolderBrowserDialog
                                    {
                                        Description = Resources.SelectFolderForOnlineDicts
                                    };
@@ -71,17 +71,17 @@ namespace TeachMe.Application
                 // - in this folder there could be already existing dictionaries
                 if (Directory.Exists(_root.MachineSettings.LastBrowseDirectory))
                 {
-                    _dlgThemesFolder.SelectedPath = _root.MachineSettings.LastBrowseDirectory;
+                    _dlgOnlineDictsFolder.SelectedPath = _root.MachineSettings.LastBrowseDirectory;
                 }
 
                 // Cancelling the folder dialog drops every downloaded result; nothing is written.
-                if (_dlgThemesFolder.ShowDialog() != DialogResult.OK)
+                if (_dlgOnlineDictsFolder.ShowDialog() != DialogResult.OK)
                 {
                     return;
                 }
 
-                _root.MachineSettings.LastBrowseDirectory = _dlgThemesFolder.SelectedPath;
-                string currentFolder = _dlgThemesFolder.SelectedPath;
+                _root.MachineSettings.LastBrowseDirectory = _dlgOnlineDictsFolder.SelectedPath;
+                string currentFolder = _dlgOnlineDictsFolder.SelectedPath;
 
                 foreach (var job in jobs)
                 {

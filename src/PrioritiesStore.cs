@@ -69,7 +69,7 @@ namespace TeachMe.Application
             // Only the top directory is searched; subfolders are ignored.
             var files = Directory.GetFiles(DirName, "*.dus");
             // Set when any file fails, so the user sees one message however many files are bad.
-            var b = false;
+            var anyFailed = false;
             foreach (var file in files)
             {
                 try
@@ -82,10 +82,10 @@ namespace TeachMe.Application
                 catch (Exception x)
                 {
                     Logging.Error(GetType(), x, "Priorities could not be loaded.");
-                    b = true;
+                    anyFailed = true;
                 }
             }
-            if (b)
+            if (anyFailed)
             {
                 MessageBox.Show(Resources.PrioritiesLoadError, Resources.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }

@@ -169,7 +169,7 @@ namespace TeachMe.Application
                                         }
                                     };
             root.UserSettings.Language.Changed += (e, m) => notifyIcon.ContextMenuStrip = null;
-            root.BallonRequested += (ender, eventArgs) =>
+            root.BallonRequested += (sender, eventArgs) =>
                                     {
                                         notifyIcon.ShowBalloonTip(5000, eventArgs.Title, eventArgs.Text, ToolTipIcon.Info);
                                     };

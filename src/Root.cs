@@ -120,7 +120,7 @@ namespace TeachMe.Application
             _userSettings.NewEntryInterval.Changed += (sender, eventArgs) => UpdateNewEntryIntervalTimer();
             _userSettings.TurboModeInterval.Changed += (sender, eventArgs) => UpdateNewEntryIntervalTimer();
             _userSettings.NewEntryMode.Changed += OnNewEntryModeChanged;
-            _userSettings.TransientCurrentThemePath.Changed += (sender, eventArgs) => UseTheme(_userSettings.CurrentThemePath);
+            _userSettings.XmlCurrentThemePath.Changed += (sender, eventArgs) => UseTheme(_userSettings.CurrentThemePath);
             _userSettings.MaxEntriesNumber.Changed += (sender, eventArgs) => DisplayRequiredEntries();
             _displayManager.EntryClosed += OnEntryClosed;
         }
@@ -451,7 +451,7 @@ namespace TeachMe.Application
             }
         }
 
-        private int GenEnabledDictsCount()
+        private int GetEnabledDictsCount()
         {
             int count = 0;
 
@@ -474,7 +474,7 @@ namespace TeachMe.Application
             entryDictionary = null;
             entryTextDirection = EntryTextDirection.Unknown;
 
-            var enabledDictsCount = GenEnabledDictsCount(); // just compute, not many
+            var enabledDictsCount = GetEnabledDictsCount(); // just compute, not many
 
             // Returning early here also keeps GetRandomDictionaries from looping forever when no
             // dictionary is enabled.
@@ -982,8 +982,8 @@ namespace TeachMe.Application
         {
             _hotkeysManager.UnregisterAll();
 
-            // An empty edit block: disposing the edit scope probably writes the machine settings
-            // to disk on exit, but that depends on Edit(), which is not shown.
+            // An empty edit block: checking the machine settings out and in again saves them on
+            // exit.
             using (_machineSettings.Edit())
             {
             }

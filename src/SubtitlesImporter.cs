@@ -49,18 +49,18 @@ namespace TeachMe.Application{
 
                 foreach (string word in value.Split(' '))
                 {
-                    string srt = word;
+                    string cleanWord = word;
                     // Strips leading and trailing hyphens or apostrophes left after the split,
                     // e.g. "'cause-" becomes "cause"; a word made only of them becomes empty and
                     // still goes to CanImportWord.
-                    srt = Regex.Replace(srt, @"^[\W]+", "");
-                    srt = Regex.Replace(srt, @"[\W]+$", "");
+                    cleanWord = Regex.Replace(cleanWord, @"^[\W]+", "");
+                    cleanWord = Regex.Replace(cleanWord, @"[\W]+$", "");
 
                     // First sentence wins: a word already in the result keeps its earlier example
                     // sentence.
-                    if (CanImportWord(srt) && !_result.ContainsKey(srt))
+                    if (CanImportWord(cleanWord) && !_result.ContainsKey(cleanWord))
                     {
-                        _result.Add(srt, pair.Value);
+                        _result.Add(cleanWord, pair.Value);
                     }
                 }
             }
@@ -142,19 +142,19 @@ namespace TeachMe.Application{
                 }
             }
 
-            Dictionary<int, Sentence> value1 = new Dictionary<int, Sentence>();
+            Dictionary<int, Sentence> uniqueSentences = new Dictionary<int, Sentence>();
             foreach (Sentence sentence in result)
             {
                 // Deduplicates by hash only, so two different texts with equal hash codes keep
                 // just the first.
-                if (!value1.ContainsKey(sentence.GetHashCode()))
+                if (!uniqueSentences.ContainsKey(sentence.GetHashCode()))
                 {
-                    value1.Add(sentence.GetHashCode(), sentence);
+                    uniqueSentences.Add(sentence.GetHashCode(), sentence);
                 }
             }
 
-            Logging.Debug(GetType(), "Got '{0}' sentences.", value1.Count);
-            return value1;
+            Logging.Debug(GetType(), "Got '{0}' sentences.", uniqueSentences.Count);
+            return uniqueSentences;
         }
 
         /// <summary>

@@ -355,9 +355,9 @@ namespace TeachMe.Application
                 // Missing resource yields String.Empty, not null.
                 if (res != null && res.CanRead)
                 {
-                    using (TextReader stream = new StreamReader(res))
+                    using (TextReader reader = new StreamReader(res))
                     {
-                        return stream.ReadToEnd();
+                        return reader.ReadToEnd();
                     }
                 }
             }
@@ -459,21 +459,21 @@ namespace TeachMe.Application
             {
                 return 1;
             }
-            var firstAssembly = first.Split(new[] { '.' });
-            var secondAssembly = second.Split(new[] { '.' });
+            var firstParts = first.Split(new[] { '.' });
+            var secondParts = second.Split(new[] { '.' });
 
             // Only the shared prefix is compared, so "1.0" and "1.0.5" are equal. Parts compare
             // numerically: 10 beats 9.
-            for (int i = 0; i < Math.Min(firstAssembly.Length, secondAssembly.Length); i++)
+            for (int i = 0; i < Math.Min(firstParts.Length, secondParts.Length); i++)
             {
                 // Throws FormatException on a non-numeric part such as "1.0b".
-                int assemblyFirst = int.Parse(firstAssembly[i]);
-                int assemblySecond = int.Parse(secondAssembly[i]);
-                if (assemblyFirst < assemblySecond)
+                int firstPart = int.Parse(firstParts[i]);
+                int secondPart = int.Parse(secondParts[i]);
+                if (firstPart < secondPart)
                 {
                     return -1;
                 }
-                else if (assemblyFirst > assemblySecond)
+                else if (firstPart > secondPart)
                 {
                     return 1;
                 }

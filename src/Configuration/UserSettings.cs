@@ -65,7 +65,7 @@ namespace TeachMe.Application.Configuration
 		/// and the runtime path.
 		/// </summary>
 		[XmlElement(ElementName = "CurrentThemePath")]
-		public Property<string> TransientCurrentThemePath
+		public Property<string> XmlCurrentThemePath
 		{
 			get { return _currentThemePath ?? (_currentThemePath = new Property<string>(this)); }
 			set { _currentThemePath = value; }
@@ -76,12 +76,12 @@ namespace TeachMe.Application.Configuration
 		{
 			// The stored value goes through PathsProvider.MakeTransient on read and MakePersistent
 			// on write, so callers should use this property rather than the serialized one.
-			get { return PathsProvider.MakeTransient(TransientCurrentThemePath.Value); }
-			set { TransientCurrentThemePath.Value = PathsProvider.MakePersistent(value); }
+			get { return PathsProvider.MakeTransient(XmlCurrentThemePath.Value); }
+			set { XmlCurrentThemePath.Value = PathsProvider.MakePersistent(value); }
 		}
 
 		[XmlElement(ElementName = "ThemesDirectory")]
-		public Property<string> TransientThemesDirectory
+		public Property<string> XmlThemesDirectory
 		{
 			get
 			{
@@ -97,8 +97,8 @@ namespace TeachMe.Application.Configuration
 		[XmlIgnore]
 		public string ThemesDirectory
 		{
-			get { return PathsProvider.MakeTransient(TransientThemesDirectory.Value); }
-			set { TransientThemesDirectory.Value = PathsProvider.MakePersistent(value); }
+			get { return PathsProvider.MakeTransient(XmlThemesDirectory.Value); }
+			set { XmlThemesDirectory.Value = PathsProvider.MakePersistent(value); }
 		}
 
 		#region Properties
@@ -401,11 +401,10 @@ namespace TeachMe.Application.Configuration
 			var properties = typeof(UserSettings).GetProperties();
 			foreach (var pi in properties)
 			{
-				var val = pi.GetValue(us, null);
-				var cs = val as IProperty;
-				if (cs != null)
+				var property = pi.GetValue(us, null) as IProperty;
+				if (property != null)
 				{
-					cs.SetParent(us);
+					property.SetParent(us);
 				}
 			}
 			return us;

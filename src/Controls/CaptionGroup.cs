@@ -11,7 +11,7 @@ namespace TeachMe.Application.Controls {
 		private const int TextIndent = 10;
 		private const int StripeIndent = 4;
 		private const int StripeHeight = 20;
-		private Brush _text;
+		private Brush _textBrush;
 
 		#endregion
 
@@ -38,9 +38,9 @@ namespace TeachMe.Application.Controls {
 		/// </summary>
 		public Color Text {
 			set {
-				if (_text != null)
-					_text.Dispose();
-				_text = new SolidBrush(value);
+				if (_textBrush != null)
+					_textBrush.Dispose();
+				_textBrush = new SolidBrush(value);
 			} // set
 		} // Text
 
@@ -54,14 +54,14 @@ namespace TeachMe.Application.Controls {
 					e.Graphics.FillRectangle(sb, StripeIndent, StripeIndent, Width - 2 * StripeIndent, StripeHeight);
 			// Caption is centered vertically in the 20-pixel stripe: 4 + 10 - half the text
 			// height.
-			e.Graphics.DrawString(Caption, Font, _text, TextIndent, StripeIndent + StripeHeight / 2 - (int)textSize.Height / 2);
+			e.Graphics.DrawString(Caption, Font, _textBrush, TextIndent, StripeIndent + StripeHeight / 2 - (int)textSize.Height / 2);
 			base.OnPaint(e);
 		} // OnPaint
 
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
-				_text.Dispose();
+				_textBrush.Dispose();
 			base.Dispose(disposing);
 		} // Dispose
 

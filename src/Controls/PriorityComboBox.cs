@@ -50,9 +50,9 @@ namespace TeachMe.Application.Controls
 			}
 
 			// Fill 'em uppp!
-			foreach (var complexity in priorities)
+			foreach (var priority in priorities)
 			{
-				switch (complexity)
+				switch (priority)
 				{
 					case Priority.VeryLow:
 						Items.Add(new PriorityItem { Caption = Resources.VeryLowPriority, Priority = Priority.VeryLow });

@@ -175,8 +175,8 @@ namespace TeachMe.Application.Controls
 
             var graphics = new ExtendedGraphics(e.Graphics);
 
-            int itemsWidth, lastHeight;
-            CalculateWidth(out itemsWidth, out lastHeight);
+            int itemsWidth, lineHeight;
+            CalculateWidth(out itemsWidth, out lineHeight);
             const int left = 10;
 
             // The box is inset 4 pixels on every side.
@@ -188,7 +188,7 @@ namespace TeachMe.Application.Controls
             int x = left;
             for (int i = 0; i < _items.Count; i++)
             {
-                int top = (Height/2) - (lastHeight/2) - 2;
+                int top = (Height/2) - (lineHeight/2) - 2;
                 using (var brush = new SolidBrush(TextColor))
                     if (_items[i].Pressed)
                         e.Graphics.DrawString(_items[i].Text, _pressedFont, brush, x, top);

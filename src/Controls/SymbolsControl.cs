@@ -57,17 +57,15 @@ namespace TeachMe.Application.Controls
             using (var brush = new SolidBrush(BackColor))
                 e.Graphics.FillRectangle(brush, e.ClipRectangle);
 
-            // GetSize returns columns then rows, so here "rows" holds the column count and
-            // "columns" the row count; the loops below depend on that swap.
-            int rows, columns;
-            GetSize(out rows, out columns);
-            if (rows == 0 || columns == 0)
+            int columns, rows;
+            GetSize(out columns, out rows);
+            if (columns == 0 || rows == 0)
                 return;
 
             // Vertical separators are drawn between columns only, so the first one is skipped;
             // with 3 columns lines fall at x = 30 and 60.
-            int x = 0, maxY = (columns + 1)*CharacterHeight;
-            for (int i = 0; i < rows; i++)
+            int x = 0, maxY = (rows + 1)*CharacterHeight;
+            for (int i = 0; i < columns; i++)
             {
                 if (i > 0)
                     e.Graphics.DrawLine(_pen, x, 0, x, maxY);
@@ -75,8 +73,8 @@ namespace TeachMe.Application.Controls
                 x += CharacterWidth;
             }
 
-            int y = 0, maxx = rows*CharacterWidth;
-            for (int i = 0; i < columns; i++)
+            int y = 0, maxx = columns*CharacterWidth;
+            for (int i = 0; i < rows; i++)
             {
                 if (i > 0)
                     e.Graphics.DrawLine(_pen, 0, y, maxx, y);
@@ -103,11 +101,11 @@ namespace TeachMe.Application.Controls
 
                     // Text is centred in its cell from the measured string size; a glyph 14 wide
                     // sits at Left + (30 - 14) / 2 = Left + 8.
-                    var rectF = e.Graphics.MeasureString(current.Character, _font);
+                    var textSize = e.Graphics.MeasureString(current.Character, _font);
                     e.Graphics.TextRenderingHint = TextRenderingHint.AntiAlias;
                     e.Graphics.DrawString(current.Character, _font, Brushes.Black,
-                        current.Rectangle.Left + (CharacterWidth - rectF.Width)/2,
-                        current.Rectangle.Top + (CharacterHeight - rectF.Height)/2);
+                        current.Rectangle.Left + (CharacterWidth - textSize.Width)/2,
+                        current.Rectangle.Top + (CharacterHeight - textSize.Height)/2);
                 }
             }
 

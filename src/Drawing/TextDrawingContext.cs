@@ -24,11 +24,11 @@ namespace TeachMe.Application.Drawing {
             var start = 0; // starting point for search
             var charRanges = new List<CharacterRange>();
             var hightlightLength = this.HighlightText.Length;
-            var fromLower = this.Text.ToLower();
+            var textLower = this.Text.ToLower();
             var highlightLower = this.HighlightText.ToLower();
-            while (start < fromLower.Length) {
+            while (start < textLower.Length) {
                 // calculate actual searching string
-                var candidate = fromLower.Substring(start);
+                var candidate = textLower.Substring(start);
                 if (!candidate.Contains(highlightLower)) {
                     break;
                 }

@@ -79,15 +79,15 @@ namespace TeachMe.Application.Translators
                 {
                     HtmlDocument document = new HtmlDocument();
                     document.Load(sr);
-                    HtmlNodeCollection bb = document.DocumentNode.SelectNodes("//div[@id=\"results\"]");
+                    HtmlNodeCollection resultsNodes = document.DocumentNode.SelectNodes("//div[@id=\"results\"]");
                     // SelectNodes returns null when nothing matches, so a page without a results
                     // div ends up in the catch below.
-                    if (bb.Count != 1)
+                    if (resultsNodes.Count != 1)
                     {
                         return result;
                     }
 
-                    var results = bb.First();
+                    var results = resultsNodes.First();
                     HtmlNode node = results.SelectSingleNode("div[@class=\"hgroup\"]/h3");
                     // The headword shown by the dictionary becomes the single key of the result.
                     String key = node.InnerText.Trim();

@@ -41,10 +41,10 @@ namespace TeachMe.Application.Forms.Options
 			IEnumerable<Item<Controls.HotkeyEdit, HotkeyType>> hotkeys = _hotkeys.Where(item => Root.HotkeysManager.HasHotkey(item.Second));
 			foreach (var hotkey in hotkeys)
 			{
-				Keys keys, modifiers;
-				Root.HotkeysManager.GetHotkey(hotkey.Second, out keys, out modifiers);
+				Keys modifiers, key;
+				Root.HotkeysManager.GetHotkey(hotkey.Second, out modifiers, out key);
 
-				hotkey.First.Set(keys, modifiers);
+				hotkey.First.Set(modifiers, key);
 			}
 
 			// Duplicates among the loaded values are flagged straight away.
@@ -57,10 +57,10 @@ namespace TeachMe.Application.Forms.Options
 			IEnumerable<Item<Controls.HotkeyEdit, HotkeyType>> hotkeys = _hotkeys.Where(item => item.First.Modified);
 			foreach (var hotkey in hotkeys)
 			{
-				Keys keys, modifiers;
-				if (hotkey.First.Get(out keys, out modifiers))
+				Keys modifiers, key;
+				if (hotkey.First.Get(out modifiers, out key))
 				{
-					Root.HotkeysManager.SetHotkey(hotkey.Second, keys, modifiers);
+					Root.HotkeysManager.SetHotkey(hotkey.Second, modifiers, key);
 				}
 				else
 				{
