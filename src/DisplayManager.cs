@@ -408,7 +408,7 @@ namespace TeachMe.Application
                 return;
 
             var size = descriptor.DrawingContext.Size;
-            using (var bitmap = new Bitmap(size.Width, descriptor.DrawingContext.Size.Height))
+            using (var bitmap = new Bitmap(size.Width, size.Height))
             {
                 using (var graphics = Graphics.FromImage(bitmap))
                 {
@@ -649,7 +649,7 @@ namespace TeachMe.Application
                 case EntryEventType.Enter:
                     // The hovered entry is drawn fully opaque and goes back to the configured
                     // opacity when the mouse leaves.
-                    e.EntryDescriptor.Opacity = 255;                    
+                    e.EntryDescriptor.Opacity = byte.MaxValue;                    
                     UpdateEntryBitmap(e.EntryDescriptor);
                     Draw();
                     break;

@@ -17,11 +17,10 @@ namespace TeachMe.Application
       {
         foreach (string encoding in Suported)
         {
-          string name = encoding;
           Encoding result = null;
           try
           {
-            result = Encoding.GetEncoding(name);
+            result = Encoding.GetEncoding(encoding);
           }
           catch (System.ArgumentException)
           { // ignored

@@ -21,8 +21,7 @@ namespace TeachMe.Application
                 // Value types get default(T) rather than a constructor call.
                 if (typeof(T).IsValueType)
                 {
-                    T value = default(T);
-                    instance = value;
+                    instance = default(T);
                 }
                 else
                 {

@@ -36,7 +36,7 @@ namespace TeachMe.Application
         private static void Clean()
         {
             //clean up temporary directories - from propably not only this running instance :-)
-            string[] directories = Directory.GetDirectories(Path.GetTempPath(), "TeachMe-*", SearchOption.TopDirectoryOnly);
+            string[] directories = Directory.GetDirectories(Path.GetTempPath(), Prefix + "*", SearchOption.TopDirectoryOnly);
             foreach (string directory in directories)
             {
                 try

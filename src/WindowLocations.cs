@@ -1,8 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
-
-using SysMath = System.Math; 
 
 namespace TeachMe.Application
 {
@@ -37,11 +36,11 @@ namespace TeachMe.Application
             // to top before the corners are tested.
             if(_screenTop < 0)
             {
-                top += SysMath.Abs(_screenTop);
+                top += Math.Abs(_screenTop);
             }
             if(_screenLeft < 0)
             {
-                left += SysMath.Abs(_screenLeft);
+                left += Math.Abs(_screenLeft);
             }
 
             // The right and bottom corners are the window's last pixels, one short of its size.

@@ -130,7 +130,7 @@ namespace TeachMe.Application
         public IEnumerable<IDisposable> LoadChildNodes()
         {
             var children = _current.ChildNodes.OfType<XmlElement>().ToList();
-            return children.Select(child => (IDisposable) new Cursor(this, child));
+            return children.Select(child => new Cursor(this, child));
         }
 
         public bool HasChildNode(string name)

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using TeachMe.Application.Drawing;
 
 namespace TeachMe.Application.Drawing {
     public class ButtonDrawingContext {
@@ -15,7 +14,7 @@ namespace TeachMe.Application.Drawing {
         /// outside the four listed throws.
         /// </summary>
         public void Draw(Graphics graphics, ButtonState state) {
-            var image = default(Image);
+            Image image = null;
             switch (state) {
                 case ButtonState.Normal:
                     image = this.Normal;

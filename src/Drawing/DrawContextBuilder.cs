@@ -20,7 +20,6 @@ namespace TeachMe.Application.Drawing {
             this._graphics = graphics;
             // The theme must define Top, Middle, Bottom and WorkingArea regions on its background,
             // or GetRegion fails here.
-            this._backgroundRectangles = new Dictionary<RegionType, Rectangle>();
             this._backgroundRectangles.Add(RegionType.Top, this.Theme.Background.GetRegion(RegionType.Top).Rectangle);
             this._backgroundRectangles.Add(RegionType.Middle,
                                            this.Theme.Background.GetRegion(RegionType.Middle).Rectangle);
@@ -57,9 +56,7 @@ namespace TeachMe.Application.Drawing {
         /// </summary>
         public EntryDrawingContext CreateEntryDrawingContext(EntryDescriptor descriptor) {
             var context = new EntryDrawingContext();
-            int currentTop;
-            var rectangle = this._backgroundRectangles[RegionType.WorkingArea];
-            currentTop = rectangle.Top;
+            var currentTop = this._backgroundRectangles[RegionType.WorkingArea].Top;
             context.TextDrawingContexts = new Dictionary<EntryTextType, TextDrawingContext>();
 
             context.TextDrawingContexts.Add(EntryTextType.From,
@@ -191,7 +188,7 @@ namespace TeachMe.Application.Drawing {
                                    GraphicsUnit.Pixel);
                 currentTop += this._backgroundRectangles[RegionType.Top].Height;
 
-                if (!(heightToAdd <= 0)) {
+                if (heightToAdd > 0) {
                     switch (this.Theme.Background.ExtendMode) {
                         case ImageExtendMode.Stretch:
                             //Middle fragment (is variable with)

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using TeachMe.Application.Drawing;
 
 namespace TeachMe.Application.Drawing {
     /// <summary>

@@ -190,7 +190,7 @@ namespace TeachMe.Application.Forms
 
         private void EditSelectedDict()
         {
-            var selectedDescriptor = GetSortedSelection().First(x => true);
+            var selectedDescriptor = GetSortedSelection().First();
             if (selectedDescriptor == null)
             {
                 throw new InvalidOperationException();
