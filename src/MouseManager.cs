@@ -74,9 +74,7 @@ namespace TeachMe.Application
 
 		void OnMessage(object sender, MessageEventArgs e)
 		{
-			// Cursor coordinates arrive packed in lParam and are passed as the X argument;
-			// whatever MouseEventArgs reads as Location depends on how the hook fills these
-			// values.
+			// The hook hands on the cursor's X in wParam and its Y in lParam.
 			var lParam = e.Message.LParam.ToInt32();
 			var wParam = e.Message.WParam.ToInt32();
 
@@ -96,8 +94,7 @@ namespace TeachMe.Application
 					OnMouseDown(this, new MouseEventArgs(MouseButtons.Right, 1, wParam, lParam, 0));
 					break;
 
-				// WM_MOUSEFIRST shares its value with WM_MOUSEMOVE, so this is a plain move.
-				case Messages.WM_MOUSEFIRST:
+				case Messages.WM_MOUSEMOVE:
 					OnMouseMove(this, new MouseEventArgs(MouseButtons.None, 1, wParam, lParam, 0));
 					break;
 
@@ -113,8 +110,8 @@ namespace TeachMe.Application
 					OnMouseUp(this, new MouseEventArgs(MouseButtons.Right, 1, wParam, lParam, 0));
 					break;
 
-				// Treated as the wheel message; no wheel delta is taken from it.
-				case Messages.WM_MOUSELAST:
+				// No wheel delta is taken from the message.
+				case Messages.WM_MOUSEWHEEL:
 					OnMouseWheel(this, new MouseEventArgs(MouseButtons.None, 1, wParam, lParam, 0));
 					break;
 

@@ -564,7 +564,7 @@ namespace TeachMe.Application.Data
             // From
             if(!string.IsNullOrEmpty(descriptor.From))
             {
-                // The true argument appears to create the node when it is absent; clearing a value
+                // The true argument creates the node when it is absent; clearing a value
                 // removes the element instead of writing empty text.
                 using(editor.LoadNode("From", true))
                 {

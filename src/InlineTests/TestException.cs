@@ -4,7 +4,7 @@ using System;
 namespace TeachMe.Application.InlineTests
 {
   /// <summary>
-  /// No members of its own; the runner code shown never throws or catches it.
+  /// No members of its own; Runner never throws or catches it.
   /// </summary>
   public class TestException: Exception
   {
