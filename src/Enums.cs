@@ -15,14 +15,6 @@ namespace TeachMe.Application.Enums
     public enum FontSize { Default, Medium, Large }
 }
 
-namespace TeachMe.Application.Interfaces
-{
-}
-
-namespace TeachMe.Application.Common
-{
-}
-
 namespace TeachMe.Application
 {
     public enum EntryTextDirection { Unknown, FromTo, ToFrom, Both }

@@ -11,7 +11,6 @@ using TeachMe.Application.Configuration;
 using TeachMe.Application.Data;
 using TeachMe.Application.Events;
 using TeachMe.Application.Exceptions;
-using TeachMe.Application.Interfaces;
 using TeachMe.Application.Properties;
 using TeachMe.Application.Translators;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using TeachMe.Application.Common;
 using TeachMe.Application.Configuration;
 using TeachMe.Application.Forms.Options;
 using TeachMe.Application.Properties;
