@@ -422,16 +422,12 @@ namespace TeachMe.Application
             foreach (var number in Utilities.ParseToNumbers(_root.UserSettings.MaxEntriesNumbers.Value).
                 Where(x => x <= UserSettings.MaxEntriesCount))
             {
-                // The loop variable is copied before the lambda captures it. Before C# 5, foreach
-                // shared one variable across iterations, so every item would otherwise set the
-                // last number.
-                var number1 = number;
                 var item = new ToolStripMenuItem(number.ToString());
                 item.Click += (e, m) =>
                                   {
                                       using (_root.UserSettings.Edit())
                                       {
-                                          _root.UserSettings.MaxEntriesNumber.Value = number1;
+                                          _root.UserSettings.MaxEntriesNumber.Value = number;
                                       }
                                   };
 
@@ -465,12 +461,10 @@ namespace TeachMe.Application
 
                 foreach (var interval in Utilities.ParseToNumbers(_root.UserSettings.SuspendIntervals.Value))
                 {
-                    // The copy prevents the lambda from capturing the shared loop variable.
-                    var interval1 = interval;
                     var item =
                         new ToolStripMenuItem(
                             String.Format(Properties.Resources.SuspendInterval, interval));
-                    item.Click += (e, m) => _root.Suspend(interval1);
+                    item.Click += (e, m) => _root.Suspend(interval);
 
                     menuItem.DropDownItems.Add(item);
                 }

@@ -77,14 +77,12 @@ namespace TeachMe.Application.Forms
                 }
                 foreach (var filepath in dlgAddDictionary.FileNames)
                 {
-                    string filepathLocal = filepath;
-
                     // Paths are compared without regard to case. A file picked twice in the same
                     // dialog is also rejected, because the first copy is already in _dictionaries
                     // when the second is checked.
-                    if (_dictionaries.Select(x => x.Dictionary).Any(x => String.Compare(x.UserData.Path, filepathLocal, true) == 0))
+                    if (_dictionaries.Select(x => x.Dictionary).Any(x => String.Compare(x.UserData.Path, filepath, true) == 0))
                     {
-                        MessageBox.Show(string.Format(Properties.Resources.DictionaryAlreadyUsed, filepathLocal), Properties.Resources.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(string.Format(Properties.Resources.DictionaryAlreadyUsed, filepath), Properties.Resources.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         continue;
                     }
 

@@ -86,11 +86,10 @@ namespace TeachMe.Application.Forms.Options
 
 			foreach (Controls.HotkeyEdit hotkeyEdit in grHotkeys.Controls.Cast<Control>().Where(x => x is Controls.HotkeyEdit))
 			{
-				Controls.HotkeyEdit localEdit = hotkeyEdit;
 				// Edits match by their displayed text with a case-sensitive compare, and empty
 				// text never counts. Both edits of a pair are flagged, so two equal edits take two
 				// providers.
-				if (grHotkeys.Controls.Cast<Control>().Where(x => x is Controls.HotkeyEdit && x != localEdit).Any(x => !String.IsNullOrEmpty(x.Text) && string.Compare(x.Text, localEdit.Text) == 0))
+				if (grHotkeys.Controls.Cast<Control>().Where(x => x is Controls.HotkeyEdit && x != hotkeyEdit).Any(x => !String.IsNullOrEmpty(x.Text) && string.Compare(x.Text, hotkeyEdit.Text) == 0))
 				{
 					if (!_providers.Any(x => !x.Value))
 					{
