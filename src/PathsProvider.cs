@@ -171,20 +171,20 @@ namespace TeachMe.Application{
         /// placeholder, e.g. "C:\Users\me\AppData\Roaming\TeachMe\x.xml" becomes
         /// "%ApplicationData%\TeachMe\x.xml".
         /// </summary>
-        public static string MakePersistent(string relativePath)
+        public static string MakePersistent(string transientPath)
         {
-            if (string.IsNullOrEmpty(relativePath)) return relativePath;
+            if (string.IsNullOrEmpty(transientPath)) return transientPath;
 
             int start, end;
             foreach (Pair<string, string> pair in Directories)
             {
-                if (Find(relativePath, pair.Value, out start, out end))
+                if (Find(transientPath, pair.Value, out start, out end))
                 {
-                    return relativePath.Substring(0, start) + pair.Key + relativePath.Substring(end);
+                    return transientPath.Substring(0, start) + pair.Key + transientPath.Substring(end);
                 }
             }
 
-            return relativePath;
+            return transientPath;
         }
 
         /// <summary>
