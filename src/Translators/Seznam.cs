@@ -106,11 +106,7 @@ namespace TeachMe.Application.Translators
                         //DIV tags should contain only links to other queries.
                         if (String.Compare(child.Name, @"br", true) == 0)
                         {
-                            String[] translations = meaningBuilder.ToString().Split(new[] {','}, StringSplitOptions.RemoveEmptyEntries);
-                            // Skips meanings already collected, e.g. "bag, sack" then "sack,
-                            // pouch" adds only "pouch". Duplicates within one segment are not
-                            // caught.
-                            list.AddRange(translations.Select(x => x.Trim()).Where(x => !list.Contains(x)));
+                            AddMeanings(list, meaningBuilder);
                             meaningBuilder = new StringBuilder();
                         }
                         // Runs after the br check, so the br itself is appended (and contributes
@@ -119,7 +115,7 @@ namespace TeachMe.Application.Translators
                     }
 
                     // Text after the last br is the last segment.
-                    list.AddRange(meaningBuilder.ToString().Split(new[] {','}, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).Where(x => !list.Contains(x)));
+                    AddMeanings(list, meaningBuilder);
                     result.Add(key, list.ToArray());
                 }
             }
@@ -130,6 +126,17 @@ namespace TeachMe.Application.Translators
 
             Logging.Debug(GetType(), "Found '{0}' matches.", result.Count);
             return result;
+        }
+
+        /// <summary>
+        /// Splits one segment on commas into meanings.
+        /// </summary>
+        private static void AddMeanings(List<String> list, StringBuilder meaningBuilder)
+        {
+            String[] translations = meaningBuilder.ToString().Split(new[] {','}, StringSplitOptions.RemoveEmptyEntries);
+            // Skips meanings already collected, e.g. "bag, sack" then "sack, pouch" adds only
+            // "pouch". Duplicates within one segment are not caught.
+            list.AddRange(translations.Select(x => x.Trim()).Where(x => !list.Contains(x)));
         }
 
         private void Add(HtmlNode node, StringBuilder builder)
