@@ -123,8 +123,9 @@ namespace TeachMe.Application
                         byte[] buffer = new byte[ReadBufferSize];
 
                         // create the file, and its folder when the archive lists none for it
-                        Directory.CreateDirectory(Path.GetDirectoryName(GetEntryPath(outputDirectory, entry.Name)));
-                        using (FileStream file = File.Create(GetEntryPath(outputDirectory, entry.Name)))
+                        string path = GetEntryPath(outputDirectory, entry.Name);
+                        Directory.CreateDirectory(Path.GetDirectoryName(path));
+                        using (FileStream file = File.Create(path))
                         {
                             // write out file
                             while (true)
